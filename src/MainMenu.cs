@@ -103,7 +103,7 @@ public class MainMenu : MonoBehaviour, IBackButton
 
 		if (TELROZOAudioLoader.Instance != null)
 		{
-            TELROZOAudioLoader.Instance.Play(start_button_sound, Inventory.SFXVolume);
+            TELROZOAudioLoader.Instance.Play(start_button_sound);
 		}
 
         TELROZOGoogleAnalithics.LogScreen("Map");

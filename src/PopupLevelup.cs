@@ -272,7 +272,7 @@ public class PopupLevelup : MonoBehaviour
 
         level_text.text = string.Format(DB.COPY.level_up_level.copy, Inventory.Level);
 
-        WEAPONS[] weaponData = DB.WEAPONS;
+        WEAPONS[] weaponData = DB.WEAPONS.ToArray();
 
         foreach (WEAPONS w in weaponData)
         {

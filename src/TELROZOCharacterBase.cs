@@ -4,7 +4,6 @@ using System.Collections;
 using System;
 using GAME;
 using MBS;
-using Sound;
 using GAF.Core;
 using GAFInternal.Core;
 using UnityEngine.UI;
@@ -300,6 +299,59 @@ public class TELROZOCharacterBase : MonoBehaviour
 
         name = name.Replace("(Clone)", string.Empty);
         Invoke("PickRandomBodyParts", 0.01f);
+    }
+
+    // The clips of the character's art by name; a part the art lacks is added as a blank clip.
+    public void FindBodyParts()
+    {
+        characterClip = BodyPart("character_clip", transform);
+        weaponClip    = BodyPart("weapon_clip", characterClip.transform);
+        shieldClip    = BodyPart("shield_clip", characterClip.transform);
+        helmetClip    = BodyPart("helmet_clip", characterClip.transform);
+        bodyClip      = BodyPart("body_clip", characterClip.transform);
+        shoulderLClip = BodyPart("shoulderL_clip", characterClip.transform);
+        shoulderRClip = BodyPart("shoulderR_clip", characterClip.transform);
+        mouthClip     = BodyPart("mouth_clip", characterClip.transform);
+        headClip      = BodyPart("head_clip", characterClip.transform);
+        effectClip    = BodyPart("effect_clip", characterClip.transform);
+    }
+
+    private GAFMovieClip BodyPart(string clip_name, Transform parent)
+    {
+        foreach (GAFMovieClip clip in GetComponentsInChildren<GAFMovieClip>(true))
+        {
+            if (clip.name == clip_name) return clip;
+        }
+        GAFMovieClip part = new GameObject(clip_name).AddComponent<GAFMovieClip>();
+        part.transform.SetParent(parent, false);
+        return part;
+    }
+
+    // Enemies of a kind wear a random pick of the armour frames (frames start at 1).
+    private void PickRandomBodyParts()
+    {
+        if (!IsEnemy) return;
+        foreach (GAFMovieClip clip in new GAFMovieClip[] { shieldClip, helmetClip, bodyClip, shoulderLClip, shoulderRClip, headClip })
+        {
+            clip.gotoAndStop((uint)UnityEngine.Random.Range(1, (int)clip.getFramesCount() + 1));
+        }
+    }
+
+    public void HideWeapon(bool hide)
+    {
+        weaponClip.gameObject.SetActive(!hide);
+    }
+
+    // The weapon glow of an element (sequence e.g. "FIRE2"); level 0 puts it out.
+    public void PlayEffect(string effect, int level = 0)
+    {
+        effectClip.gameObject.SetActive(level > 0);
+        if (level > 0) effectClip.setSequence(effect + level, true);
+    }
+
+    public void SpeakFor(float seconds)
+    {
+        StartCoroutine(StopSpeaking(seconds));
     }
 
     #region Coroutines

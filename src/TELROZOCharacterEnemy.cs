@@ -344,7 +344,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
                 break;
             case eAnimationState.Idle:
                 standing_idle = true;
-                Color[] original_clour = TELROZOExtentionCharacters.EffectTintColor(this);
+                float[] original_clour = TELROZOExtentionCharacters.EffectTintColor(this);
                 GAFWrapMode wrap = TELROZOExtentionCharacters.ShouldBeFrozen(this) ? GAFWrapMode.Once : GAFWrapMode.Loop;
                 PlayAnimation(a_enemyState.ToString(), wrap);
                 TintToColor(original_clour, 0.0f);
@@ -404,7 +404,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
             return;
 
         performing_special_move = false;
-        if (this.enemyType.SpecialAttacks != eSpecialAttackType.NONE)
+        if (this.enemyType.SpecialAttacks != ENEMIES.eSpecialAttacks.NONE)
         {
             if (TELROZOLevel.CurrentLevelInfo.CanPerformSpecial(level_index, current_special_rate, ++turns_to_special_test))
             {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using GAF.Core;
 using GAF;
 using GAFInternal.Core;
+using GAME;
 
 public class TELROZOCharacterHero : MonoBehaviour
 {

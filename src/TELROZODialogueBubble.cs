@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DBTypes = DialogueBrancher.DataTypes;
 using GAME;
 using AOT;
 
@@ -45,7 +44,7 @@ public class TELROZODialogueBubble : UDEA
 	void CalculateBubbleSize (object source, UDEAEvent data)
 	{
 		bubble.DetermineWho (WhoIsSpeaking);
-		if (DTranslation.language == eSupportedLanguages.English)
+		if (DTranslation.language == DTranslation.eLanguage.en)
 		{
 			if (CurrentLine.BubbleSize != new float[2])
 			{
@@ -87,6 +86,12 @@ public class TELROZODialogueBubble : UDEA
 
 	}
 
+	void ChosenResponse (int index)
+	{
+		OptionSelect (index);
+		Speak (-3);
+	}
+
 	void DestroyTheBubble ()
 	{
 		if (null == bubble)
@@ -121,7 +126,7 @@ public class TELROZODialogueBubble : UDEA
 			if (bubble.bubblestate != null)
 				while (bubble.bubblestate.CompareState (eDialogueBubbleState.ClosingDown))
 					yield return 0;
-			if (DTranslation.language == eSupportedLanguages.English)
+			if (DTranslation.language == DTranslation.eLanguage.en)
 				bubble.bubble_size_override = new Vector2 (CurrentLine.BubbleSize [0], CurrentLine.BubbleSize [1]);
 			else
 				bubble.bubble_size_override = Vector2.zero;

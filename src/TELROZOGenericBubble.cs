@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using MBS;
 using TMPro;
-using DBTypes = DialogueBrancher.DataTypes;
 
 public class TELROZOGenericBubble : MonoBehaviour
 {

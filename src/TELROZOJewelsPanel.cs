@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
-using DB;
 using GAME;
 using BOARD;
 
@@ -230,10 +229,10 @@ public class TELROZOJewelsPanel : MonoBehaviour
                 } while (tile.TileType == DBTypes.TILES.eTileType.POWERUP);
 
                 #region Optionally change incoming tile
-                if (names[0] == DB.TILES.SOFTROCK || names[0] == DB.TILES.TIMEBOMB)
+                if (names[0] == DB.TILES.SOFTROCK.ID || names[0] == DB.TILES.TIMEBOMB.ID)
                 {
                     tile = tile_type;
-                    if (names[0] == DB.TILES.SOFTROCK)
+                    if (names[0] == DB.TILES.SOFTROCK.ID)
                     {
                         names[1] = "S4";
                     }
@@ -276,7 +275,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 
                 switch (tile_type.ID)
                 {
-                    case DB.TILES.TIMEBOMB:
+                    case "NUKE":
                         if (names[1][0] == 'N')
                         {
                             int.TryParse(names[1].Substring(1), out grid[j, i].nuke_countdown);

@@ -4,12 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using GAME;
 using System;
-using Unicorn;
-using Com.Amazon.Device.Ads;
-using IOSNativeSettingsExamples;
 using TMPro;
 using UnityEngine.SceneManagement;
-using MelriFenUtilities;
 
 //<summary>
 //This script manages *everything* on both the post-level review screen, as well as the gameover screen.
@@ -90,7 +86,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
     }
 
     void ShowShamus(){
-    	TELROZOShamusDialogue s = TELROZOCharacterPool.Requisition( ePooledCharacters.Shamus ).GetComponent<TELROZOShamusDialogue>();
+    	TELROZOShamusDialogue s = TELROZOCharacterPool.Requisition( ePooledCharacters.Shamus, transform ).GetComponent<TELROZOShamusDialogue>();
     	shamus =s;
     }
 

@@ -799,7 +799,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
 
     IEnumerator DetermineShamusBubble()
     {
-        if (DTranslation.language == DTranslation.eLanguage.ENGLISH)
+        if (DTranslation.language == DTranslation.eLanguage.en)
         {
             bubble.bubble_size_override = new Vector2(CurrentLine.BubbleSize[0], CurrentLine.BubbleSize[1]);
         }
@@ -827,13 +827,13 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
                     yield return null;
                 }
             }
-            if (DTranslation.language == DTranslation.eLanguage.ENGLISH)
+            if (DTranslation.language == DTranslation.eLanguage.en)
             {
                 bubble.bubble_target_size = new Vector2(CurrentLine.BubbleSize[0], CurrentLine.BubbleSize[1]);
             }
             yield return StartCoroutine(bubble.AutoSize(TextReplace(CurrentText)));
 
-            if (DTranslation.language == DTranslation.eLanguage.ENGLISH)
+            if (DTranslation.language == DTranslation.eLanguage.en)
             {
                 bubble.SetBubblePosition(fields.ArrowAnchor, fields.BubblePosition[0], fields.BubblePosition[1], transform.localScale.x < 0);
             }

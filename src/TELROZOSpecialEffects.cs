@@ -10,7 +10,6 @@ using UnityEngine;
 using GAF.Objects;
 using GAF.Core;
 using System.Collections.Generic;
-using TELROZOAssets.Scripts.GAME;
 using GAME;
 
 

@@ -725,7 +725,7 @@ public class TELROZOTavern : UDEA, IBackButton, ISuperSonicAdHander
 
                 yield return StartCoroutine(bubble.AutoSize(CurrentText));
 
-                if (DTranslation.language == DTranslation.Language.English)
+                if (DTranslation.language == DTranslation.eLanguage.en)
                 {
                     bubble.SetBubblePosition(fields.ArrowAnchor, fields.BubblePosition[0], fields.BubblePosition[1], false);
                 }

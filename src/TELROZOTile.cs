@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using cp.components;
 using BOARD;
 using GAME;
-using PlayerData;
 using DBTypes;
 
 public class TELROZOTile : MonoBehaviour

@@ -13,7 +13,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using GoKit.Inventory;
 using UnityEngine.UI;
 using DBTypes;
 using System.Collections.Generic;

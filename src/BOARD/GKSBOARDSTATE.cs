@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MBS;
 using DBTypes;
 using System;
-using GOKIT;
 using GAME;
 
 namespace BOARD{
@@ -661,7 +660,7 @@ namespace BOARD{
 				TELROZOCharacterHero.Instance.ChangeState(eAnimationState.Idle);
 				if(longest_chain < selected_items.Count){
 					longest_chain = selected_items.Count;
-					TELROZOScreenshots.CaptureScreenshot();
+					TELROZOScreenshots.CaptureScreenshot(0);
 				}
 				TILES _toCreate = getSpecialTileForTileCount(selected_items.Count, remember_tile_type);
 				if(!TELROZOShamusDialogue.tutorial_active && TELROZOLevel.CurrentLevelInfo.ID < DB.GAMEDATA[0].SpecialsStartAt){

@@ -8,7 +8,6 @@
  * rows changes what they return.
  */
 using System.Collections;
-using Google2u;
 using System;
 using DBTypes;
 

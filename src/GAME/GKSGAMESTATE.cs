@@ -67,6 +67,19 @@ namespace GAME
             State.AddState(GameState.ENEMY_RUN_TO_TARGET, OnSetState_ENEMY_RUN_TO_TARGET);
             State.AddState(GameState.ENEMY_RETURNED_HOME, OnSetState_ENEMY_RETURNED_HOME);
             State.AddState(GameState.TURN_ENDS, OnSetState_TURN_ENDS);
+            State.AddState(GameState.START, () => SetState(GameState.RUNON));
+            State.AddState(GameState.RUN_ON_COMPLETE, TELROZOEvents.OnHeroRunOnComplete);
+            State.AddState(GameState.BATTLE_TURN_BEGINNING, () => SetState(GameState.RUN_TO_WAVE));
+            State.AddState(GameState.PLAY_GAME, () => SetState(GameState.CHECK_POWERUP_TUTORIAL));
+            State.AddState(GameState.DIALOGUE_RESPONSE, () => SetState(GameState.SHOW_DIALOGUE_END));
+            State.AddState(GameState.ATTACK_HOME, () => SetState(GameState.RETURN_TO_HOME));
+            State.AddState(GameState.ATTACK_WAVE, () => SetState(GameState.RETURNED_HOME));
+            State.AddState(GameState.CharacterAttackRevertComplete, () => SetState(GameState.ENEMY_RETURNED_HOME));
+            State.AddState(GameState.HEROIDLE, () => SetState(GameState.IDLE));
+            State.AddState(GameState.HERO_ATTACK, () => SetState(GameState.IDLE));
+            State.AddState(GameState.WAITING_FOR_NUKE, () => StartCoroutine(ReturnToIdle()));
+            State.AddState(GameState.RUN_TO_NEXT_WAVE, () => StartCoroutine(ReturnToIdle()));
+            State.AddState(GameState.Win, () => { TELROZOEvents.OnVictory(); SetState(GameState.GAME_OVER); });
             State.SetState(GameState.IDLE);
             StateTest = new mbsStateMachineLeech<GameState>(State);
             foreach (GameState state in Enum.GetValues(typeof(GameState)))
@@ -247,6 +260,17 @@ namespace GAME
                 SetState(GameState.DO_NUKES_MID_GAME);
             else
                 SetState(GameState.TEST_FOR_END_OF_WAVE);
+        }
+        // Waits out a nuke or a powerup that killed an enemy, then IDLE goes on (next wave, pending attacks, nukes)
+        // unless another state has already taken over.
+        IEnumerator ReturnToIdle()
+        {
+            GameState waiting = State.CurrentState;
+            yield return new WaitForSeconds(3.0f);
+            while (TELROZOSpecialEffects.powerup_in_play)
+                yield return null;
+            if (State.CompareState(waiting))
+                SetState(GameState.IDLE);
         }
         void OnSetState_DO_NUKES_functionality(GameState return_to_state,bool midgame = false)
         {

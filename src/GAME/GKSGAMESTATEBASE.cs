@@ -2,14 +2,10 @@ using UnityEngine;
 using MBS;
 using System.Collections;
 using System.Collections.Generic;
-using AudioStats;
-using InControl;
 using DBTypes;
-using GameStats;
 using System;
 using UnityEngine.UI;
 using System.Linq;
-using DBTypes.Special;
 
 namespace GAME
 {
@@ -191,9 +187,9 @@ namespace GAME
             this.SetState(new_state, false);
         }
 
-        public void SetState(GameState new_state, bool force)
+        public void SetState(GameState new_state, bool force_state_change)
         {
-            if (State.CompareState(new_state) && !force)
+            if (State.CompareState(new_state) && !force_state_change)
             {
                 return;
             }
@@ -537,7 +533,7 @@ namespace GAME
 
         public void OnRunOnComplete()
         {
-            this.State.SetState(GameState.RUN_ON_COMPLETE);
+            this.SetState(GameState.RUN_ON_COMPLETE);
         }
 
         public void ScheduleShamus(int count, int turn)

@@ -1,0 +1,19 @@
+namespace BOARD
+{
+	// The board's states; GKSBOARDSTATE walks them from BUILD_BOARD (0) to the 12th.
+	public enum BoardState
+	{
+		BUILD_BOARD,
+		IDLE,
+		ACCEPT_INPUT,
+		CALCULATE_DESTRUCTION,
+		DO_DESTRUCTION,
+		MOVE_EMPTY_TILES_UP,
+		CALCULATE_NEW_TILES,
+		DROP_TILES,
+		SLIDE_TILES,
+		TEST_DROP_TILES,
+		PRE_TILES_SETTLING,
+		TILES_SETTLED
+	}
+}

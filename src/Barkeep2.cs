@@ -1,0 +1,74 @@
+using System.Collections;
+using UnityEngine;
+using GAF.Core;
+
+// The other half of Barkeep: finds the clips of the barkeep's art by name (a part the art lacks is added
+// as a blank clip), dresses him in random parts and moves his moustache while he speaks.
+public partial class Barkeep
+{
+	void Start()
+	{
+		dude_clip = Part(barkeep_clip_name, transform);
+		body_clip = Part("body_clip", dude_clip.transform);
+		shoulder0_clip = Part("shoulder0_clip", dude_clip.transform);
+		shoulder1_clip = Part("shoulder1_clip", dude_clip.transform);
+		forearm0_clip = Part("forearm0_clip", dude_clip.transform);
+		forearm1_clip = Part("forearm1_clip", dude_clip.transform);
+		head_clip = Part("head_clip", dude_clip.transform);
+		nose_clip = Part("nose_clip", dude_clip.transform);
+		stache_clip = Part("stache_clip", dude_clip.transform);
+		hair_clip = Part("hair_clip", dude_clip.transform);
+		brow0_clip = Part("brow0_clip", dude_clip.transform);
+		brow1_clip = Part("brow1_clip", dude_clip.transform);
+		tat_clip = Part("tat_clip", dude_clip.transform);
+		tavern_clip = Part("tavern_clip", transform);
+		GenerateRandomBarkeep();
+	}
+
+	GAFMovieClip Part(string clip_name, Transform parent)
+	{
+		foreach (GAFMovieClip clip in GetComponentsInChildren<GAFMovieClip>(true))
+		{
+			if (clip.name == clip_name) return clip;
+		}
+		GAFMovieClip part = new GameObject(clip_name).AddComponent<GAFMovieClip>();
+		part.transform.SetParent(parent, false);
+		return part;
+	}
+
+	// Pairs (shoulders, forearms, brows) wear the same frame; frames start at 1.
+	public void GenerateRandomBarkeep()
+	{
+		Pick(body_clip);
+		Pick(shoulder0_clip, shoulder1_clip);
+		Pick(forearm0_clip, forearm1_clip);
+		Pick(head_clip);
+		Pick(nose_clip);
+		Pick(stache_clip);
+		Pick(hair_clip);
+		Pick(brow0_clip, brow1_clip);
+		Pick(tat_clip);
+	}
+
+	void Pick(params GAFMovieClip[] clips)
+	{
+		uint frame = (uint)Random.Range(1, (int)clips[0].getFramesCount() + 1);
+		foreach (GAFMovieClip clip in clips)
+		{
+			clip.gotoAndStop(frame);
+		}
+	}
+
+	IEnumerator doSpeak(float duration)
+	{
+		Transform stache = stache_clip.transform;
+		Vector3 rest = stache.localPosition;
+		float end = Time.time + duration;
+		while (Time.time < end)
+		{
+			stache.localPosition = rest + new Vector3(0f, Random.Range(-4f, 4f), 0f);
+			yield return new WaitForSeconds(0.1f);
+		}
+		stache.localPosition = rest;
+	}
+}

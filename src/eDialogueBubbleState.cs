@@ -1,0 +1,8 @@
+// States of a speech bubble (TELROZOGenericBubble).
+public enum eDialogueBubbleState
+{
+	Done,
+	OpeningUp,
+	ShowText,
+	ClosingDown
+}

@@ -1,0 +1,5 @@
+// How far the enemies stand from the hero.
+public enum eEnemyDistance
+{
+	NEAR
+}

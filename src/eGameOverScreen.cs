@@ -1,0 +1,5 @@
+// Kinds of game-over screen.
+public enum eGameOverScreen
+{
+	Revive
+}

@@ -1,0 +1,15 @@
+// Stand-in for the clipboard plug-in: holds the clipboard string, which the host can read and print.
+public static class UniPasteBoard
+{
+	static string clipboard = string.Empty;
+
+	public static void SetClipBoardString(string text)
+	{
+		clipboard = text;
+	}
+
+	public static string GetClipBoardString()
+	{
+		return clipboard;
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTest : GameTest
+{
+	[Fact]
+	public void FirstRunShowsTheLogosThenLoadsTheWorldMap()
+	{
+		Start(Scenes.Boot, "wait 3");
+		Assert.Equal(1f, GameObjectColor("company_logo"));
+		Run("wait 8");
+		Assert.False(Inventory.FirstIntroMessage);
+		Assert.Equal("_1_WorldMap", SceneManager.GetActiveScene().name);
+	}
+
+	static float GameObjectColor(string name) => UnityEngine.GameObject.Find(name).GetComponent<UnityEngine.UI.Image>().color.a;
+}
