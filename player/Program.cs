@@ -33,6 +33,7 @@ public static class Program
 	public static void Start(string scene)
 	{
 		UnityHost.SceneBuilder = Scenes.Build;
+		UnityHost.PrefabBuilder = Scenes.BuildPrefab;
 		UnityHost.LoadFirstScene(scene);
 	}
 
