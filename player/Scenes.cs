@@ -20,11 +20,13 @@ public static partial class Scenes
 	static Scenes()
 	{
 		AddBattle();
+		AddScreens();
 		AddMap();
 		AddDev();
 	}
 
 	static partial void AddBattle();
+	static partial void AddScreens();
 	static partial void AddMap();
 	static partial void AddDev();
 
