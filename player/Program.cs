@@ -127,6 +127,7 @@ public static class Program
 		{
 			if (root.activeSelf) Show(root.transform, 0);
 		}
+		foreach (string drawn in GUI.shown) Console.WriteLine("gui " + drawn);
 	}
 
 	static void Show(Transform t, int depth)

@@ -59,5 +59,8 @@ public static partial class Scenes
 		Add<BackButtonScanner>("BackButtonScanner");
 		Add<GKSNTP>("GKSNTP");
 		Add<TELROZOCharacterPool>("CharacterPool");
+		TELROZOAudioManager audio = Add<TELROZOAudioManager>("AudioManager");
+		foreach (eTELROZOAudioChannels channel in Enum.GetValues(typeof(eTELROZOAudioChannels))) audio.gameObject.AddComponent<TELROZOAudio>().channel = channel;
+		Add<TELROZOAudioLoader>("AudioLoader").audio = null;
 	}
 }

@@ -76,6 +76,10 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
             {
                 _instance.ForceItem(data);
             }
+            if (!hide_on_create)
+            {
+                _instance.OnCreated();
+            }
 
         }
         else

@@ -32,6 +32,8 @@ public class TELROZOScreenshots : MonoBehaviour
 	
 	public static void CaptureScreenshot(int index, bool force = false)
 	{
+		if (null == screenshots) Reset();
+		if (force || null == screenshots[index]) TELROZOEvents.OnScreenshotTaken(index);
 	}
 
     public static Sprite FetchSprite(int index)

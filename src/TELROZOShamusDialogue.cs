@@ -61,6 +61,10 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
         TELROZOShamusDialogue ret = FindObjectOfType<TELROZOShamusDialogue>();
         if (null != ret)
         {
+            if (null != ret.shamus)
+            {
+                TELROZOCharacterPool.Instance.ReturnCharacter(ret.shamus.transform);
+            }
             Destroy(ret.gameObject);
         }
         ret = Instantiate(Resources.Load<TELROZOShamusDialogue>("Prefabs/ShamusGlobal"));

@@ -418,7 +418,7 @@ public class TELROZOTavern : UDEA, IBackButton, ISuperSonicAdHander
     //Called by the button after bubble pops up
     public void ContinueSpeaking()
     {
-        if (bubble.teletyping || !bubble.bubblestate.CompareState(eDialogueBubbleState.Done))
+        if (bubble.teletyping || !(bubble.bubblestate.CompareState(eDialogueBubbleState.Done) || bubble.bubblestate.CompareState(eDialogueBubbleState.ShowText)))
         {
             return;
         }

@@ -601,13 +601,16 @@ public class TELROZOTile : MonoBehaviour
 		SetTileState((!(state == "1")) ? eTileActiveState.Inactive : eTileActiveState.Active);
 	}
 
+	private int fade_count;
+
 	public IEnumerator FadeTile(float direction, string source)
 	{
 		Image[] images = GetComponentsInChildren<Image>(true);
 		Color c = Color.black;
 		current_alpha = images[0].color.a;
 		bool complete = false;
-		while (!complete)
+		int fade = ++fade_count;
+		while (!complete && fade == fade_count)
 		{
 			current_alpha += Time.deltaTime * fade_speed * direction;
 			if (current_alpha > 1f)

@@ -9,6 +9,8 @@
  */
 using UnityEngine;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 public class TELROZOTileEditorManager : MonoBehaviour {
@@ -338,6 +340,17 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 		// The coroutine is found by its name string at runtime, so the string must match the
 		// method name exactly.
 		StartCoroutine("LoadFromLayout");
+	}
+
+	IEnumerator LoadFromLayout() {
+		GenerateGrid ();
+		Dictionary<int, List<string[]>> layout = LevelLayout.rl ((int)levelSlider.value);
+		for (int i=0; i<cols; i++) {
+			for (int j=0; j<rows; j++) {
+				GenerateTileFromLayout (i, j, DB.TILES [layout [i] [j] [0]], layout [i] [j] [1]);
+			}
+			yield return null;
+		}
 	}
 
 	// Fill Grid with Random tiles

@@ -11,6 +11,9 @@ public class BootTest : GameTest
 		Run("wait 8");
 		Assert.False(Inventory.FirstIntroMessage);
 		Assert.Equal("_1_WorldMap", SceneManager.GetActiveScene().name);
+		Assert.True(UnityEngine.GameObject.Find("_0_MenuScene").activeInHierarchy);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<WMap>());
+		Assert.Equal(eBackButtonFocus.MainMenu, BackButtonScanner.current_focus);
 	}
 
 	static float GameObjectColor(string name) => UnityEngine.GameObject.Find(name).GetComponent<UnityEngine.UI.Image>().color.a;

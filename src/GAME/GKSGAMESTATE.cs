@@ -20,7 +20,7 @@ namespace GAME
         float last_powerup_check;
 
         [NonSerialized]
-        public long last_turn_dealt_turn_based_damage;
+        public long last_turn_dealt_turn_based_damage = -1;
 
         [NonSerialized]
         public long last_turn_checked_enemy_attack;
@@ -389,7 +389,7 @@ namespace GAME
                     SetState(GameState.GAME_OVER);
                     return;
                 }
-                else if (TELROZOCharacterHero.Instance.char_base.isDead)
+                else if (TELROZOCharacterHero.Instance.char_base.isDead || TELROZOLevel.RemainingMoves <= 0)
                 {
                     TELROZOLevel.isGameOver = true;
                     TELROZOEvents.OnHeroDied();

@@ -6,22 +6,46 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Web;
 
-static class Program
+namespace DebugServer
+{
+public static class Program
 {
 	static readonly Dictionary<int, string> inventories = new Dictionary<int, string>();
+	static HttpListener listener;
 
 	static void Main(string[] args)
 	{
-		string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("DEBUG_SERVER_PORT") ?? "8085";
-		HttpListener listener = new HttpListener();
+		Start(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("DEBUG_SERVER_PORT") ?? "8085").Join();
+	}
+
+	// Starts listening on 127.0.0.1:port, serving on a background thread until Stop.
+	public static Thread Start(string port)
+	{
+		listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
 		Console.WriteLine("debug server on http://127.0.0.1:" + port + "/");
-		while (true)
+		Thread serving = new Thread(Serve) { IsBackground = true };
+		serving.Start(listener);
+		return serving;
+	}
+
+	public static void Stop()
+	{
+		listener.Close();
+	}
+
+	static void Serve(object from)
+	{
+		HttpListener listener = (HttpListener)from;
+		while (listener.IsListening)
 		{
-			HttpListenerContext context = listener.GetContext();
+			HttpListenerContext context;
+			try { context = listener.GetContext(); }
+			catch (Exception) { return; }
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			string answer = Answer(context.Request.QueryString, HttpUtility.ParseQueryString(body));
 			Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.Query + " -> " + answer.Replace("\n", " "));
@@ -51,4 +75,5 @@ static class Program
 		}
 		return "<response>\nsuccess=false\nmessage=unknown action\n";
 	}
+}
 }

@@ -6,6 +6,7 @@ public static class UniPasteBoard
 	public static void SetClipBoardString(string text)
 	{
 		clipboard = text;
+		UnityEngine.Debug.Log("[clipboard]\n" + text);
 	}
 
 	public static string GetClipBoardString()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW and WWWForm: a real HTTP request made on a background task; a coroutine yielding it waits until it is done.
+// Stand-in for Unity's WWW and WWWForm: a real HTTP request made on a background task; a coroutine yielding it holds its frame until the answer is in.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -52,7 +52,7 @@ namespace UnityEngine
 			});
 		}
 		public bool isDone => task.IsCompleted;
-		public override bool keepWaiting => !isDone;
+		public override bool keepWaiting { get { task.Wait(); return false; } }
 		public byte[] bytes => isDone ? result : new byte[0];
 		public string text => isDone ? Encoding.UTF8.GetString(result) : "";
 		public string error => isDone ? fault : null;

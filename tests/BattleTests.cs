@@ -1,0 +1,283 @@
+// The battle (J11-J16, J19, J37): a level played through the scene table with chains drawn on the board.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using GAME;
+using BOARD;
+using DBTypes;
+using Xunit;
+
+public class BattleTests : GameTest
+{
+	static readonly string[] Elements = { "FIRE", "ICE", "LIGHTNING", "POISON" };
+
+	static TELROZOTile At(int c, int r) => TELROZOJewelsPanel.GetTileAt(c, r);
+	static GKSGAMESTATE Game => GKSGAMESTATEBASE.Instance;
+	static TELROZOCharacterEnemy Target => TELROZOLevel.currentlyTargetedEnemy;
+
+	// The level's battle started as the map starts it, the story dialogue clicked through, until the board takes a chain.
+	void Battle(int level)
+	{
+		TELROZOLevel.selected_map = level;
+		TELROZOModalBackground.popups_active = 0;
+		UnityEngine.Random.InitState(level);
+		Start("_3_GameScene", "wait 14");
+		for (int i = 0; i < 10 && null != GameObject.Find("DialogueBubble(Clone)"); i++) Run("call DialogueBubble(Clone) Speak", "wait 2");
+		AwaitInput();
+	}
+
+	static bool Ready => Game.IsIdle && GKSBOARDSTATE.CurrentState == BoardState.ACCEPT_INPUT && TELROZOCharacterHero.IsIdle && TELROZOCharacterEnemy.standing_idle && TELROZOEnemyProjectile.NoProjectilesFlying && At(3, 3).Alpha >= 1f;
+
+	void AwaitInput()
+	{
+		for (int f = 0; f < 1800 && !Ready && !TELROZOLevel.isGameOver; f++) Run("frames 1");
+	}
+
+	// The first chain of that length (of one of the kinds given) as a "touch" command.
+	static string Chain(int length, string[] kinds = null)
+	{
+		for (int c = 0; c < TELROZOJewelsPanel.cols; c++)
+			for (int r = 0; r < TELROZOJewelsPanel.rows; r++)
+			{
+				TELROZOTile t = At(c, r);
+				if (null == t || !t.isSelectable || t.tile_type.TileType != TILES.eTileType.NORMAL || (null != kinds && !kinds.Contains(t.tile_type.ID))) continue;
+				List<TELROZOTile> path = new List<TELROZOTile> { t };
+				if (Grow(path, length)) return "touch " + string.Join(" ", path.Select(p => p.grid_index_col + "," + p.grid_index_row));
+			}
+		return null;
+	}
+
+	static bool Grow(List<TELROZOTile> path, int length)
+	{
+		if (path.Count == length) return true;
+		TELROZOTile last = path[path.Count - 1];
+		for (int dc = -1; dc <= 1; dc++)
+			for (int dr = -1; dr <= 1; dr++)
+			{
+				TELROZOTile t = At(last.grid_index_col + dc, last.grid_index_row + dr);
+				if (null == t || path.Contains(t) || !t.isSelectable || t.tile_type != last.tile_type) continue;
+				path.Add(t);
+				if (Grow(path, length)) return true;
+				path.RemoveAt(path.Count - 1);
+			}
+		return false;
+	}
+
+	// The chain of 3 to 6 tiles with the highest score (the sum of its tiles'), else a special tile to tap.
+	static string Best(Func<TELROZOTile, int> score)
+	{
+		List<TELROZOTile> best = null;
+		int top = 0;
+		Action<List<TELROZOTile>> walk = null;
+		walk = path =>
+		{
+			int sum = path.Sum(score);
+			if (path.Count >= 3 && sum > top) { top = sum; best = path.ToList(); }
+			if (path.Count == 6) return;
+			TELROZOTile last = path[path.Count - 1];
+			for (int dc = -1; dc <= 1; dc++)
+				for (int dr = -1; dr <= 1; dr++)
+				{
+					TELROZOTile t = At(last.grid_index_col + dc, last.grid_index_row + dr);
+					if (null == t || path.Contains(t) || !t.isSelectable || t.tile_type != last.tile_type) continue;
+					path.Add(t);
+					walk(path);
+					path.RemoveAt(path.Count - 1);
+				}
+		};
+		foreach (TELROZOTile t in TELROZOJewelsPanel.grid)
+			if (null != t && t.isSelectable && t.tile_type.TileType == TILES.eTileType.NORMAL) walk(new List<TELROZOTile> { t });
+		if (null == best)
+		{
+			TELROZOTile special = TELROZOJewelsPanel.grid.Cast<TELROZOTile>().FirstOrDefault(t => null != t && t.isSpecial);
+			return null == special ? null : "touch " + special.grid_index_col + "," + special.grid_index_row;
+		}
+		return "touch " + string.Join(" ", best.Select(p => p.grid_index_col + "," + p.grid_index_row));
+	}
+
+	void Turn(string touch)
+	{
+		Run(touch, "frames 10");
+		AwaitInput();
+	}
+
+	static IEnumerable<TELROZOTile> Iced => TELROZOJewelsPanel.grid.Cast<TELROZOTile>().Where(t => null != t && t.isInfected && ENEMIES.eSpecialAttacks.ICE == t.InfectionType);
+
+	[Fact]
+	public void J11_LevelIsPlayedFromTheRunOnToVictory()
+	{
+		Battle(4);
+		Assert.Equal(new[] { "Mummy", "Bad Knight" }, TELROZOLevel.currentWaveEnemies.Select(e => e.name));
+		for (int i = 0; i < 40 && !TELROZOLevel.isGameOver; i++) Turn(Best(t => Elements.Contains(t.tile_type.ID) ? 2 : 1));
+		Run("wait 1");
+		Assert.Equal(LevelStatusTypes.SUCCESS, Game.LevelStatus);
+		Assert.Equal(GameState.GAME_OVER, Game.CurrentState);
+		Assert.Equal(TELROZOLevel.CurrentLevelInfo.EnemyWaveCount, TELROZOLevel.currentWave);
+		Assert.True(TELROZOLevel.TotalKills >= 3);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<VictoryScreen>());
+	}
+
+	[Fact]
+	public void J12_ChainOfThreeDestroysItsTilesAndCostsAMove_ChainOfTwoReverts()
+	{
+		Battle(4);
+		string two = Chain(2);
+		TILES[] before = TELROZOJewelsPanel.grid.Cast<TELROZOTile>().Select(t => t.tile_type).ToArray();
+		Run(two, "wait 1");
+		Assert.Equal(30, TELROZOLevel.RemainingMoves);
+		Assert.Equal(before, TELROZOJewelsPanel.grid.Cast<TELROZOTile>().Select(t => t.tile_type).ToArray());
+		Assert.Equal(BoardState.ACCEPT_INPUT, GKSBOARDSTATE.CurrentState);
+
+		string three = Chain(3, Elements);
+		string kind = At(int.Parse(three.Split(' ')[1].Split(',')[0]), int.Parse(three.Split(' ')[1].Split(',')[1])).tile_type.ID;
+		List<string> cleared = new List<string>();
+		TELROZOEvents.Instance.onTileCleared += t => cleared.Add(t.ID);
+		int health = Target.currentHealth;
+		Turn(three);
+		Assert.Equal(new[] { kind, kind, kind }, cleared);
+		Assert.Equal(29, TELROZOLevel.RemainingMoves);
+		Assert.True(Target.currentHealth < health);
+		Assert.Equal(49, TELROZOJewelsPanel.grid.Cast<TELROZOTile>().Count(t => null != t && t.tile_type.TileType != TILES.eTileType.EMPTY));
+	}
+
+	[Fact]
+	public void J13_HintAppearsAfterTheClueDelayAndGoesOnTouch()
+	{
+		Battle(4);
+		Turn(Chain(3));
+		Run("wait " + (DB.GAMEDATA[0].GetAClue - 1));
+		Assert.Null(TELROZOJewelsPanel.Instance.clue);
+		for (int f = 0; f < 600 && null == TELROZOJewelsPanel.Instance.clue; f++) Run("frames 1");
+		List<TELROZOTile> clue = TELROZOJewelsPanel.Instance.clue;
+		Assert.True(clue.Count >= 3);
+		Assert.All(clue, t => Assert.Equal(clue[0].tile_type, t.tile_type));
+		Assert.True(clue[1].speed_lines.activeSelf);
+		Run(Chain(2));
+		Assert.Null(TELROZOJewelsPanel.Instance.clue);
+	}
+
+	[Fact]
+	public void J14_EnemySpecialInfectsATile()
+	{
+		Battle(4);
+		Assert.Equal(ENEMIES.eSpecialAttacks.ICE, TELROZOLevel.currentWaveEnemies[1].enemyType.SpecialAttacks);
+		for (int i = 0; i < 12 && !Iced.Any(); i++) Turn(Chain(3, new[] { "SHIELD", "HEALTH" }) ?? Chain(3));
+		TELROZOTile iced = Iced.Single();
+		Assert.NotEqual(DB.TILES.ICE, iced.tile_type);
+		Assert.False(iced.isSelectable);
+	}
+
+	[Fact]
+	public void J15_GemReachingTheBottomIsCollectedAndCounted()
+	{
+		Inventory.ShamusFirstAllDead = false;
+		Battle(1);
+		TELROZOLevelObjectives goal = TELROZOLevel.CurrentLevelInfo.objectives[0];
+		Assert.Equal(LevelObjectiveTypes.COLLECT, goal.objective);
+		string chain = Chain(3);
+		int col = Enumerable.Range(0, TELROZOJewelsPanel.cols).First(c => !chain.Contains(" " + c + ","));
+		TELROZOJewelsPanel.SetTileAt(col, TELROZOJewelsPanel.rows - 1, DB.TILES.GEM).Refresh();
+		Turn(chain);
+		Assert.Equal(1, TELROZOLevel.collected_items);
+		Assert.Equal(TELROZOLevel.collected_items, goal.achieved);
+		Assert.Equal(goal.achieved + "/5", goal.counter.text);
+	}
+
+	[Fact]
+	public void J16_PowerupFromASlotIsCastAndItsStockDrops()
+	{
+		DB.POWERUPS.FIREBALLSTORM.Unlock();
+		Inventory.SetPowerupStock("FIREBALLSTORM", 2);
+		Inventory.SetPowerup(0, "FIREBALLSTORM");
+		Inventory.UpdatePowerup("FIREBALLSTORM");
+		Battle(4);
+		GPBottomScroll slot = GPPowerupManager.scrolls[0];
+		Assert.Equal(DB.POWERUPS.FIREBALLSTORM, slot.powerup);
+		int[] health = TELROZOLevel.currentWaveEnemies.Select(e => e.currentHealth).ToArray();
+		Run("call Slot0 UsePowerup", "wait 5");
+		Assert.Equal(1, slot.stock);
+		Assert.Equal(1, Inventory.Stock.Int("FIREBALLSTORM"));
+		Assert.All(TELROZOLevel.currentWaveEnemies.Select((e, i) => health[i] - e.currentHealth), lost => Assert.True(lost > 0));
+		Run("call Slot0 UsePowerup", "wait 5");
+		Assert.Null(slot.powerup);
+		Assert.Equal(string.Empty, Inventory.GetPowerup(0));
+	}
+
+	[Fact]
+	public void J19_PauseStopsTheBoardAndContinueResumes()
+	{
+		Battle(4);
+		Run("call PauseButton OnPause");
+		Assert.True(TELROZOLevel.isPaused);
+		Run(Chain(3));
+		Assert.Equal(30, TELROZOLevel.RemainingMoves);
+		Run("call PauseWindow(Clone) OnContinue");
+		Assert.False(TELROZOLevel.isPaused);
+		Assert.Null(GameObject.Find("PauseWindow(Clone)"));
+		Turn(Chain(3));
+		Assert.Equal(29, TELROZOLevel.RemainingMoves);
+	}
+
+	[Fact]
+	public void J37_DeveloperConsoleTogglesFromTheBattle()
+	{
+		MainMenu.__developer_mode__ = true;
+		Battle(4);
+		Run("gui X");
+		Assert.True(DevConsole.Console.isOpen);
+		Run("gui X");
+		Assert.False(DevConsole.Console.isOpen);
+		MainMenu.__developer_mode__ = false;
+	}
+
+	[Fact]
+	public void LongChainMakesARowBlastWhichClearsItsRowWhenTapped()
+	{
+		Battle(4);
+		string five = Chain(5);
+		string[] last = five.Split(' ').Last().Split(',');
+		Turn(five);
+		TELROZOTile special = At(int.Parse(last[0]), int.Parse(last[1]));
+		Assert.Equal("ROW_BLAST", special.tile_type.ID);
+		List<string> cleared = new List<string>();
+		TELROZOEvents.Instance.onTileCleared += t => cleared.Add(t.ID);
+		Turn("touch " + last[0] + "," + last[1]);
+		Assert.Equal(TELROZOJewelsPanel.cols - 1, cleared.Count);
+		Assert.Equal(28, TELROZOLevel.RemainingMoves);
+		Assert.DoesNotContain(TELROZOJewelsPanel.grid.Cast<TELROZOTile>(), t => t.isSpecial);
+	}
+
+	[Fact]
+	public void DamageIsTilesTimesAttack_DoubledOnTheWeakness_LessDefence()
+	{
+		Battle(4);
+		Assert.Equal(ENEMIES.eElement.LIGHTNING, Target.enemyType.Element);
+		int attack = TELROZOCharacterHero.AttackStrength, defence = Target.Defense;
+		Assert.Equal(3, defence);
+		foreach (var (tiles, element, index, expected) in new[] {
+			(3, ENEMIES.eElement.POISON, 3, 3 * attack * 2 - defence),
+			(4, ENEMIES.eElement.FIRE, 0, 4 * attack - defence),
+			(2, ENEMIES.eElement.FIRE, 0, 0) })
+		{
+			TELROZOLevel.CalculateDamageFromTiles(tiles, element, Target.enemyType.Element, index);
+			TELROZOCharacterHero.DetermineTotalEnemyDamage(index);
+			Assert.Equal(expected, TELROZOCharacterHero.damageToDealEnemy);
+		}
+	}
+
+	[Fact]
+	public void MovesRunningOutEndInTheGameOverScreen()
+	{
+		Battle(4);
+		Turn(Chain(3));
+		TELROZOLevel.RemainingMoves = 1;
+		Run(Chain(3, new[] { "SHIELD" }) ?? Chain(3));
+		for (int f = 0; f < 1800 && !Game.CurrentState.Equals(GameState.GAME_OVER); f++) Run("frames 1");
+		Assert.Equal(0, TELROZOLevel.RemainingMoves);
+		Assert.True(TELROZOLevel.isGameOver);
+		Assert.Equal(GameState.GAME_OVER, Game.CurrentState);
+		Assert.Equal(LevelStatusTypes.IN_PROGRESS, Game.LevelStatus);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TELROZOLevelGameOver>());
+	}
+}
