@@ -8,32 +8,21 @@ public partial class Barkeep
 {
 	void Start()
 	{
-		dude_clip = Part(barkeep_clip_name, transform);
-		body_clip = Part("body_clip", dude_clip.transform);
-		shoulder0_clip = Part("shoulder0_clip", dude_clip.transform);
-		shoulder1_clip = Part("shoulder1_clip", dude_clip.transform);
-		forearm0_clip = Part("forearm0_clip", dude_clip.transform);
-		forearm1_clip = Part("forearm1_clip", dude_clip.transform);
-		head_clip = Part("head_clip", dude_clip.transform);
-		nose_clip = Part("nose_clip", dude_clip.transform);
-		stache_clip = Part("stache_clip", dude_clip.transform);
-		hair_clip = Part("hair_clip", dude_clip.transform);
-		brow0_clip = Part("brow0_clip", dude_clip.transform);
-		brow1_clip = Part("brow1_clip", dude_clip.transform);
-		tat_clip = Part("tat_clip", dude_clip.transform);
-		tavern_clip = Part("tavern_clip", transform);
+		dude_clip = TELROZOCharacterBase.BodyPart(this, barkeep_clip_name, transform);
+		body_clip = TELROZOCharacterBase.BodyPart(this, "body_clip", dude_clip.transform);
+		shoulder0_clip = TELROZOCharacterBase.BodyPart(this, "shoulder0_clip", dude_clip.transform);
+		shoulder1_clip = TELROZOCharacterBase.BodyPart(this, "shoulder1_clip", dude_clip.transform);
+		forearm0_clip = TELROZOCharacterBase.BodyPart(this, "forearm0_clip", dude_clip.transform);
+		forearm1_clip = TELROZOCharacterBase.BodyPart(this, "forearm1_clip", dude_clip.transform);
+		head_clip = TELROZOCharacterBase.BodyPart(this, "head_clip", dude_clip.transform);
+		nose_clip = TELROZOCharacterBase.BodyPart(this, "nose_clip", dude_clip.transform);
+		stache_clip = TELROZOCharacterBase.BodyPart(this, "stache_clip", dude_clip.transform);
+		hair_clip = TELROZOCharacterBase.BodyPart(this, "hair_clip", dude_clip.transform);
+		brow0_clip = TELROZOCharacterBase.BodyPart(this, "brow0_clip", dude_clip.transform);
+		brow1_clip = TELROZOCharacterBase.BodyPart(this, "brow1_clip", dude_clip.transform);
+		tat_clip = TELROZOCharacterBase.BodyPart(this, "tat_clip", dude_clip.transform);
+		tavern_clip = TELROZOCharacterBase.BodyPart(this, "tavern_clip", transform);
 		GenerateRandomBarkeep();
-	}
-
-	GAFMovieClip Part(string clip_name, Transform parent)
-	{
-		foreach (GAFMovieClip clip in GetComponentsInChildren<GAFMovieClip>(true))
-		{
-			if (clip.name == clip_name) return clip;
-		}
-		GAFMovieClip part = new GameObject(clip_name).AddComponent<GAFMovieClip>();
-		part.transform.SetParent(parent, false);
-		return part;
 	}
 
 	// Pairs (shoulders, forearms, brows) wear the same frame; frames start at 1.

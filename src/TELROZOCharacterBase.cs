@@ -318,7 +318,13 @@ public class TELROZOCharacterBase : MonoBehaviour
 
     private GAFMovieClip BodyPart(string clip_name, Transform parent)
     {
-        foreach (GAFMovieClip clip in GetComponentsInChildren<GAFMovieClip>(true))
+        return BodyPart(this, clip_name, parent);
+    }
+
+    // A body-part clip found by name under the owner, or a blank one added where the art has none.
+    public static GAFMovieClip BodyPart(Component owner, string clip_name, Transform parent)
+    {
+        foreach (GAFMovieClip clip in owner.GetComponentsInChildren<GAFMovieClip>(true))
         {
             if (clip.name == clip_name) return clip;
         }

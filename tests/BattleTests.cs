@@ -34,66 +34,46 @@ public class BattleTests : GameTest
 		for (int f = 0; f < 1800 && !Ready && !TELROZOLevel.isGameOver; f++) Run("frames 1");
 	}
 
-	// The first chain of that length (of one of the kinds given) as a "touch" command.
-	static string Chain(int length, string[] kinds = null)
+	// Every chain that starts with the path and grows through adjacent selectable tiles of its kind, up to max tiles.
+	static IEnumerable<List<TELROZOTile>> Chains(List<TELROZOTile> path, int max)
 	{
-		for (int c = 0; c < TELROZOJewelsPanel.cols; c++)
-			for (int r = 0; r < TELROZOJewelsPanel.rows; r++)
-			{
-				TELROZOTile t = At(c, r);
-				if (null == t || !t.isSelectable || t.tile_type.TileType != TILES.eTileType.NORMAL || (null != kinds && !kinds.Contains(t.tile_type.ID))) continue;
-				List<TELROZOTile> path = new List<TELROZOTile> { t };
-				if (Grow(path, length)) return "touch " + string.Join(" ", path.Select(p => p.grid_index_col + "," + p.grid_index_row));
-			}
-		return null;
-	}
-
-	static bool Grow(List<TELROZOTile> path, int length)
-	{
-		if (path.Count == length) return true;
+		yield return path;
+		if (path.Count == max) yield break;
 		TELROZOTile last = path[path.Count - 1];
 		for (int dc = -1; dc <= 1; dc++)
 			for (int dr = -1; dr <= 1; dr++)
 			{
 				TELROZOTile t = At(last.grid_index_col + dc, last.grid_index_row + dr);
 				if (null == t || path.Contains(t) || !t.isSelectable || t.tile_type != last.tile_type) continue;
-				path.Add(t);
-				if (Grow(path, length)) return true;
-				path.RemoveAt(path.Count - 1);
+				foreach (List<TELROZOTile> p in Chains(new List<TELROZOTile>(path) { t }, max)) yield return p;
 			}
-		return false;
 	}
+
+	static IEnumerable<List<TELROZOTile>> Chains(int max, string[] kinds = null) => TELROZOJewelsPanel.grid.Cast<TELROZOTile>()
+		.Where(t => null != t && t.isSelectable && t.tile_type.TileType == TILES.eTileType.NORMAL && (null == kinds || kinds.Contains(t.tile_type.ID)))
+		.SelectMany(t => Chains(new List<TELROZOTile> { t }, max));
+
+	static string Touch(List<TELROZOTile> path) => null == path ? null : "touch " + string.Join(" ", path.Select(p => p.grid_index_col + "," + p.grid_index_row));
+
+	// The first chain of that length (of one of the kinds given) as a "touch" command.
+	internal static string Chain(int length, string[] kinds = null) => Touch(Chains(length, kinds).FirstOrDefault(p => p.Count == length));
 
 	// The chain of 3 to 6 tiles with the highest score (the sum of its tiles'), else a special tile to tap.
 	static string Best(Func<TELROZOTile, int> score)
 	{
 		List<TELROZOTile> best = null;
 		int top = 0;
-		Action<List<TELROZOTile>> walk = null;
-		walk = path =>
+		foreach (List<TELROZOTile> path in Chains(6))
 		{
 			int sum = path.Sum(score);
-			if (path.Count >= 3 && sum > top) { top = sum; best = path.ToList(); }
-			if (path.Count == 6) return;
-			TELROZOTile last = path[path.Count - 1];
-			for (int dc = -1; dc <= 1; dc++)
-				for (int dr = -1; dr <= 1; dr++)
-				{
-					TELROZOTile t = At(last.grid_index_col + dc, last.grid_index_row + dr);
-					if (null == t || path.Contains(t) || !t.isSelectable || t.tile_type != last.tile_type) continue;
-					path.Add(t);
-					walk(path);
-					path.RemoveAt(path.Count - 1);
-				}
-		};
-		foreach (TELROZOTile t in TELROZOJewelsPanel.grid)
-			if (null != t && t.isSelectable && t.tile_type.TileType == TILES.eTileType.NORMAL) walk(new List<TELROZOTile> { t });
+			if (path.Count >= 3 && sum > top) { top = sum; best = path; }
+		}
 		if (null == best)
 		{
 			TELROZOTile special = TELROZOJewelsPanel.grid.Cast<TELROZOTile>().FirstOrDefault(t => null != t && t.isSpecial);
 			return null == special ? null : "touch " + special.grid_index_col + "," + special.grid_index_row;
 		}
-		return "touch " + string.Join(" ", best.Select(p => p.grid_index_col + "," + p.grid_index_row));
+		return Touch(best);
 	}
 
 	void Turn(string touch)

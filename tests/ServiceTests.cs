@@ -6,23 +6,6 @@ using Xunit;
 
 public class ServiceTests : GameTest
 {
-	static bool Same(TELROZOTile a, TELROZOTile b) => null != b && b.isSelectable && b.tile_type == a.tile_type && b.tile_type.TileType == DBTypes.TILES.eTileType.NORMAL;
-
-	// A chain of three like tiles on the board, as the player draws it.
-	static string Chain()
-	{
-		for (int c = 0; c < 7; c++)
-			for (int r = 0; r < 7; r++)
-				for (int n = 0; n < 81; n++)
-				{
-					int c1 = c + n % 3 - 1, r1 = r + n / 3 % 3 - 1, c2 = c1 + n / 9 % 3 - 1, r2 = r1 + n / 27 - 1;
-					TELROZOTile a = TELROZOJewelsPanel.GetTileAt(c, r);
-					if (null == a || (c2 == c && r2 == r) || !Same(a, a) || !Same(a, TELROZOJewelsPanel.GetTileAt(c1, r1)) || !Same(a, TELROZOJewelsPanel.GetTileAt(c2, r2)) || (c1 == c && r1 == r) || (c2 == c1 && r2 == r1)) continue;
-					return "touch " + c + "," + r + " " + c1 + "," + r1 + " " + c2 + "," + r2;
-				}
-		return null;
-	}
-
 	// The battle lost, as GKSGAMESTATE's game-over test raises it.
 	void LoseTheBattle()
 	{
@@ -137,7 +120,7 @@ public class ServiceTests : GameTest
 	{
 		TELROZOLevel.selected_map = 4;
 		Start("_3_GameScene", "wait 14");
-		Run(Chain(), "frames 2");
+		Run(BattleTests.Chain(3), "frames 2");
 		Assert.NotNull(TELROZOScreenshots.screenshots[0]);
 		TELROZOScreenshots panel = TELROZOScreenshots.SpawnInstance();
 		Run("frames 1", "call ScreenShotsPanelPrefab(Clone) PreviewImage 0", "wait 1");
