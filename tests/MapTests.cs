@@ -78,6 +78,8 @@ public class MapTests : GameTest
 		Assert.Equal(DTranslation.eLanguage.es, DTranslation.language);
 		Assert.Equal("_1_WorldMap", Scene);
 		Assert.NotNull(Find("_0_MenuScene"));
+		Run("click Level_0", "frames 2");
+		Assert.Equal("Nivel 1", Text("level_text"));
 		Inventory.LoadInventory(true);
 		Assert.Equal((int)DTranslation.eLanguage.es, Inventory.Language);
 	}
