@@ -13,7 +13,9 @@ public static partial class Scenes
 		prefabs["Effects/Effects"] = c =>
 		{
 			TELROZOSpecialEffects effects = c as TELROZOSpecialEffects;
-			if (null != effects) effects.powerup_view = Use(effects.powerup_view, null);
+			if (null == effects) return;
+			effects.powerup_view = Use(effects.powerup_view, null);
+			EffectClips(effects);
 		};
 		prefabs["Prefabs/Tile"] = c =>
 		{

@@ -23,12 +23,14 @@ public static partial class Scenes
 		AddScreens();
 		AddMap();
 		AddDev();
+		AddArt();
 	}
 
 	static partial void AddBattle();
 	static partial void AddScreens();
 	static partial void AddMap();
 	static partial void AddDev();
+	static partial void AddArt();
 
 	public static void BuildPrefab(string path, Component made)
 	{

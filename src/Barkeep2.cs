@@ -2,26 +2,25 @@ using System.Collections;
 using UnityEngine;
 using GAF.Core;
 
-// The other half of Barkeep: finds the clips of the barkeep's art by name (a part the art lacks is added
-// as a blank clip), dresses him in random parts and moves his moustache while he speaks.
+// The other half of Barkeep: finds the clips of the barkeep's art by name, dresses him in random parts and
+// moves his moustache while he speaks.
 public partial class Barkeep
 {
 	void Start()
 	{
-		dude_clip = TELROZOCharacterBase.BodyPart(this, barkeep_clip_name, transform);
-		body_clip = TELROZOCharacterBase.BodyPart(this, "body_clip", dude_clip.transform);
-		shoulder0_clip = TELROZOCharacterBase.BodyPart(this, "shoulder0_clip", dude_clip.transform);
-		shoulder1_clip = TELROZOCharacterBase.BodyPart(this, "shoulder1_clip", dude_clip.transform);
-		forearm0_clip = TELROZOCharacterBase.BodyPart(this, "forearm0_clip", dude_clip.transform);
-		forearm1_clip = TELROZOCharacterBase.BodyPart(this, "forearm1_clip", dude_clip.transform);
-		head_clip = TELROZOCharacterBase.BodyPart(this, "head_clip", dude_clip.transform);
-		nose_clip = TELROZOCharacterBase.BodyPart(this, "nose_clip", dude_clip.transform);
-		stache_clip = TELROZOCharacterBase.BodyPart(this, "stache_clip", dude_clip.transform);
-		hair_clip = TELROZOCharacterBase.BodyPart(this, "hair_clip", dude_clip.transform);
-		brow0_clip = TELROZOCharacterBase.BodyPart(this, "brow0_clip", dude_clip.transform);
-		brow1_clip = TELROZOCharacterBase.BodyPart(this, "brow1_clip", dude_clip.transform);
-		tat_clip = TELROZOCharacterBase.BodyPart(this, "tat_clip", dude_clip.transform);
-		tavern_clip = TELROZOCharacterBase.BodyPart(this, "tavern_clip", transform);
+		dude_clip = TELROZOCharacterBase.BodyPart(this, barkeep_clip_name);
+		body_clip = TELROZOCharacterBase.BodyPart(this, "body_clip");
+		shoulder0_clip = TELROZOCharacterBase.BodyPart(this, "shoulder0_clip");
+		shoulder1_clip = TELROZOCharacterBase.BodyPart(this, "shoulder1_clip");
+		forearm0_clip = TELROZOCharacterBase.BodyPart(this, "forearm0_clip");
+		forearm1_clip = TELROZOCharacterBase.BodyPart(this, "forearm1_clip");
+		head_clip = TELROZOCharacterBase.BodyPart(this, "head_clip");
+		nose_clip = TELROZOCharacterBase.BodyPart(this, "nose_clip");
+		stache_clip = TELROZOCharacterBase.BodyPart(this, "stache_clip");
+		hair_clip = TELROZOCharacterBase.BodyPart(this, "hair_clip");
+		brow0_clip = TELROZOCharacterBase.BodyPart(this, "brow0_clip");
+		brow1_clip = TELROZOCharacterBase.BodyPart(this, "brow1_clip");
+		tat_clip = TELROZOCharacterBase.BodyPart(this, "tat_clip");
 		GenerateRandomBarkeep();
 	}
 

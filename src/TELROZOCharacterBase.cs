@@ -301,36 +301,29 @@ public class TELROZOCharacterBase : MonoBehaviour
         Invoke("PickRandomBodyParts", 0.01f);
     }
 
-    // The clips of the character's art by name; a part the art lacks is added as a blank clip.
+    // The clips of the character's art by name.
     public void FindBodyParts()
     {
-        characterClip = BodyPart("character_clip", transform);
-        weaponClip    = BodyPart("weapon_clip", characterClip.transform);
-        shieldClip    = BodyPart("shield_clip", characterClip.transform);
-        helmetClip    = BodyPart("helmet_clip", characterClip.transform);
-        bodyClip      = BodyPart("body_clip", characterClip.transform);
-        shoulderLClip = BodyPart("shoulderL_clip", characterClip.transform);
-        shoulderRClip = BodyPart("shoulderR_clip", characterClip.transform);
-        mouthClip     = BodyPart("mouth_clip", characterClip.transform);
-        headClip      = BodyPart("head_clip", characterClip.transform);
-        effectClip    = BodyPart("effect_clip", characterClip.transform);
+        characterClip = BodyPart(this, "character_clip");
+        weaponClip    = BodyPart(this, "weapon_clip");
+        shieldClip    = BodyPart(this, "shield_clip");
+        helmetClip    = BodyPart(this, "helmet_clip");
+        bodyClip      = BodyPart(this, "body_clip");
+        shoulderLClip = BodyPart(this, "shoulderL_clip");
+        shoulderRClip = BodyPart(this, "shoulderR_clip");
+        mouthClip     = BodyPart(this, "mouth_clip");
+        headClip      = BodyPart(this, "head_clip");
+        effectClip    = BodyPart(this, "effect_clip");
     }
 
-    private GAFMovieClip BodyPart(string clip_name, Transform parent)
-    {
-        return BodyPart(this, clip_name, parent);
-    }
-
-    // A body-part clip found by name under the owner, or a blank one added where the art has none.
-    public static GAFMovieClip BodyPart(Component owner, string clip_name, Transform parent)
+    // A body-part clip of the owner's art, found by name.
+    public static GAFMovieClip BodyPart(Component owner, string clip_name)
     {
         foreach (GAFMovieClip clip in owner.GetComponentsInChildren<GAFMovieClip>(true))
         {
             if (clip.name == clip_name) return clip;
         }
-        GAFMovieClip part = new GameObject(clip_name).AddComponent<GAFMovieClip>();
-        part.transform.SetParent(parent, false);
-        return part;
+        return null;
     }
 
     // Enemies of a kind wear a random pick of the armour frames (frames start at 1).
