@@ -44,67 +44,67 @@ public class TELROZOEvents : MonoBehaviour
 	public event Action<eTileActiveState> onRevertFromOverride;
 	public event Action<eTELROZOLevelNames> onSelectScene;
 
-	public static void OnAdClosed() { Instance.onAdClosed?.Invoke(); }
-	public static void OnAdDidntPlay() { Instance.onAdDidntPlay?.Invoke(); }
-	public static void OnAdDisplayed() { Instance.onAdDisplayed?.Invoke(); }
-	public static void OnAudioFadedIn() { Instance.onAudioFadedIn?.Invoke(); }
-	public static void OnAudioFadedOut() { Instance.onAudioFadedOut?.Invoke(); }
-	public static void OnBackEvent() { Instance.onBackEvent?.Invoke(); }
-	public static void OnChainReactionStart() { Instance.onChainReactionStart?.Invoke(); }
-	public static void OnCheckTriggers() { Instance.onCheckTriggers?.Invoke(); }
-	public static void OnDealDamageToEnemy() { Instance.onDealDamageToEnemy?.Invoke(); }
-	public static void OnDialogueEnded() { Instance.onDialogueEnded?.Invoke(); }
-	public static void OnFlee() { Instance.onFlee?.Invoke(); }
-	public static void OnFleeComplete() { Instance.onFleeComplete?.Invoke(); }
-	public static void OnGameStart() { Instance.onGameStart?.Invoke(); }
-	public static void OnHeroAttackCompleted() { Instance.onHeroAttackCompleted?.Invoke(); }
-	public static void OnHeroDied() { Instance.onHeroDied?.Invoke(); }
-	public static void OnHeroMeleeAttack() { Instance.onHeroMeleeAttack?.Invoke(); }
-	public static void OnHeroMeleeAttackStarts() { Instance.onHeroMeleeAttackStarts?.Invoke(); }
-	public static void OnHeroReachesDestination() { Instance.onHeroReachesDestination?.Invoke(); }
-	public static void OnHeroReachesHome() { Instance.onHeroReachesHome?.Invoke(); }
-	public static void OnHeroRunOn() { Instance.onHeroRunOn?.Invoke(); }
-	public static void OnHeroRunOnComplete() { Instance.onHeroRunOnComplete?.Invoke(); }
-	public static void OnMysteryGiftClosed() { Instance.onMysteryGiftClosed?.Invoke(); }
-	public static void OnNewInfection() { Instance.onNewInfection?.Invoke(); }
-	public static void OnNukeExploded() { Instance.onNukeExploded?.Invoke(); }
-	public static void OnRemainingMovesChange() { Instance.onRemainingMovesChange?.Invoke(); }
-	public static void OnReshuffleBoard() { Instance.onReshuffleBoard?.Invoke(); }
-	public static void OnReturnToGame() { Instance.onReturnToGame?.Invoke(); }
-	public static void OnRunToWaveCommense() { Instance.onRunToWaveCommense?.Invoke(); }
-	public static void OnRunToWaveComplete() { Instance.onRunToWaveComplete?.Invoke(); }
-	public static void OnShowLevelUp() { Instance.onShowLevelUp?.Invoke(); }
-	public static void OnShowResults() { Instance.onShowResults?.Invoke(); }
-	public static void OnStopMoving() { Instance.onStopMoving?.Invoke(); }
-	public static void OnStoreClosed() { Instance.onStoreClosed?.Invoke(); }
-	public static void OnTileDestructionStarts() { Instance.onTileDestructionStarts?.Invoke(); }
-	public static void OnTileSelectionVerify() { Instance.onTileSelectionVerify?.Invoke(); }
-	public static void OnTilesHaveSettled() { Instance.onTilesHaveSettled?.Invoke(); }
-	public static void OnUpdateTileTimer() { Instance.onUpdateTileTimer?.Invoke(); }
-	public static void OnVictory() { Instance.onVictory?.Invoke(); }
-	public static void OnEnableTiles(bool active) { Instance.onEnableTiles?.Invoke(active); }
-	public static void OnGooglePlayReady(bool ready) { Instance.onGooglePlayReady?.Invoke(ready); }
-	public static void OnFakeGoldUpdate(int gold) { Instance.onFakeGoldUpdate?.Invoke(gold); }
-	public static void OnGoldUpdated(int gold) { Instance.onGoldUpdated?.Invoke(gold); }
-	public static void OnHeroDefend(int tile_count) { Instance.onHeroDefend?.Invoke(tile_count); }
-	public static void OnHeroTakeDamage(int amount) { Instance.onHeroTakeDamage?.Invoke(amount); }
-	public static void OnScreenshotTaken(int screenshot_index) { Instance.onScreenshotTaken?.Invoke(screenshot_index); }
-	public static void OnSetDamageToEnemyText(int damage) { Instance.onSetDamageToEnemyText?.Invoke(damage); }
-	public static void OnRevive(float health) { Instance.onRevive?.Invoke(health); }
-	public static void OnClearOverrideTiles(string state) { Instance.onClearOverrideTiles?.Invoke(state); }
-	public static void OnItemPurchaseSuccess(string sku) { Instance.onItemPurchaseSuccess?.Invoke(sku); }
-	public static void OnOverrideTileFades(string state) { Instance.onOverrideTileFades?.Invoke(state); }
-	public static void OnHeroSetWeaponEffect(int tile_type, int tile_count) { Instance.onHeroSetWeaponEffect?.Invoke(tile_type, tile_count); }
-	public static void OnItemPurchaseFailed(string sku, int response) { Instance.onItemPurchaseFailed?.Invoke(sku, response); }
-	public static void OnSetEffect(string element, int boost) { Instance.onSetEffect?.Invoke(element, boost); }
-	public static void OnEnemyTakeDamage(int attack, TELROZOCharacterEnemy enemy) { Instance.onEnemyTakeDamage?.Invoke(attack, enemy); }
-	public static void OnEnemyKilled(TELROZOCharacterEnemy enemy) { Instance.onEnemyKilled?.Invoke(enemy); }
-	public static void OnSpawnCollectable(TELROZOTile tile) { Instance.onSpawnCollectable?.Invoke(tile); }
-	public static void OnTileCleared(TILES tile) { Instance.onTileCleared?.Invoke(tile); }
-	public static void OnWeaponSold(WEAPONS weapon) { Instance.onWeaponSold?.Invoke(weapon); }
-	public static void OnAchievementUnlocked(ACHIEVEMENTS.eID id) { Instance.onAchievementUnlocked?.Invoke(id); }
-	public static void OnMultiplyPowerupDisabled(POWERUPS.eElement element) { Instance.onMultiplyPowerupDisabled?.Invoke(element); }
-	public static void OnMultiplyPowerupEnabled(POWERUPS.eElement element) { Instance.onMultiplyPowerupEnabled?.Invoke(element); }
-	public static void OnRevertFromOverride(eTileActiveState state) { Instance.onRevertFromOverride?.Invoke(state); }
-	public static void OnSelectScene(eTELROZOLevelNames scene) { Instance.onSelectScene?.Invoke(scene); }
+	public static void OnAdClosed() { if (null != Instance.onAdClosed) Instance.onAdClosed(); }
+	public static void OnAdDidntPlay() { if (null != Instance.onAdDidntPlay) Instance.onAdDidntPlay(); }
+	public static void OnAdDisplayed() { if (null != Instance.onAdDisplayed) Instance.onAdDisplayed(); }
+	public static void OnAudioFadedIn() { if (null != Instance.onAudioFadedIn) Instance.onAudioFadedIn(); }
+	public static void OnAudioFadedOut() { if (null != Instance.onAudioFadedOut) Instance.onAudioFadedOut(); }
+	public static void OnBackEvent() { if (null != Instance.onBackEvent) Instance.onBackEvent(); }
+	public static void OnChainReactionStart() { if (null != Instance.onChainReactionStart) Instance.onChainReactionStart(); }
+	public static void OnCheckTriggers() { if (null != Instance.onCheckTriggers) Instance.onCheckTriggers(); }
+	public static void OnDealDamageToEnemy() { if (null != Instance.onDealDamageToEnemy) Instance.onDealDamageToEnemy(); }
+	public static void OnDialogueEnded() { if (null != Instance.onDialogueEnded) Instance.onDialogueEnded(); }
+	public static void OnFlee() { if (null != Instance.onFlee) Instance.onFlee(); }
+	public static void OnFleeComplete() { if (null != Instance.onFleeComplete) Instance.onFleeComplete(); }
+	public static void OnGameStart() { if (null != Instance.onGameStart) Instance.onGameStart(); }
+	public static void OnHeroAttackCompleted() { if (null != Instance.onHeroAttackCompleted) Instance.onHeroAttackCompleted(); }
+	public static void OnHeroDied() { if (null != Instance.onHeroDied) Instance.onHeroDied(); }
+	public static void OnHeroMeleeAttack() { if (null != Instance.onHeroMeleeAttack) Instance.onHeroMeleeAttack(); }
+	public static void OnHeroMeleeAttackStarts() { if (null != Instance.onHeroMeleeAttackStarts) Instance.onHeroMeleeAttackStarts(); }
+	public static void OnHeroReachesDestination() { if (null != Instance.onHeroReachesDestination) Instance.onHeroReachesDestination(); }
+	public static void OnHeroReachesHome() { if (null != Instance.onHeroReachesHome) Instance.onHeroReachesHome(); }
+	public static void OnHeroRunOn() { if (null != Instance.onHeroRunOn) Instance.onHeroRunOn(); }
+	public static void OnHeroRunOnComplete() { if (null != Instance.onHeroRunOnComplete) Instance.onHeroRunOnComplete(); }
+	public static void OnMysteryGiftClosed() { if (null != Instance.onMysteryGiftClosed) Instance.onMysteryGiftClosed(); }
+	public static void OnNewInfection() { if (null != Instance.onNewInfection) Instance.onNewInfection(); }
+	public static void OnNukeExploded() { if (null != Instance.onNukeExploded) Instance.onNukeExploded(); }
+	public static void OnRemainingMovesChange() { if (null != Instance.onRemainingMovesChange) Instance.onRemainingMovesChange(); }
+	public static void OnReshuffleBoard() { if (null != Instance.onReshuffleBoard) Instance.onReshuffleBoard(); }
+	public static void OnReturnToGame() { if (null != Instance.onReturnToGame) Instance.onReturnToGame(); }
+	public static void OnRunToWaveCommense() { if (null != Instance.onRunToWaveCommense) Instance.onRunToWaveCommense(); }
+	public static void OnRunToWaveComplete() { if (null != Instance.onRunToWaveComplete) Instance.onRunToWaveComplete(); }
+	public static void OnShowLevelUp() { if (null != Instance.onShowLevelUp) Instance.onShowLevelUp(); }
+	public static void OnShowResults() { if (null != Instance.onShowResults) Instance.onShowResults(); }
+	public static void OnStopMoving() { if (null != Instance.onStopMoving) Instance.onStopMoving(); }
+	public static void OnStoreClosed() { if (null != Instance.onStoreClosed) Instance.onStoreClosed(); }
+	public static void OnTileDestructionStarts() { if (null != Instance.onTileDestructionStarts) Instance.onTileDestructionStarts(); }
+	public static void OnTileSelectionVerify() { if (null != Instance.onTileSelectionVerify) Instance.onTileSelectionVerify(); }
+	public static void OnTilesHaveSettled() { if (null != Instance.onTilesHaveSettled) Instance.onTilesHaveSettled(); }
+	public static void OnUpdateTileTimer() { if (null != Instance.onUpdateTileTimer) Instance.onUpdateTileTimer(); }
+	public static void OnVictory() { if (null != Instance.onVictory) Instance.onVictory(); }
+	public static void OnEnableTiles(bool active) { if (null != Instance.onEnableTiles) Instance.onEnableTiles(active); }
+	public static void OnGooglePlayReady(bool ready) { if (null != Instance.onGooglePlayReady) Instance.onGooglePlayReady(ready); }
+	public static void OnFakeGoldUpdate(int gold) { if (null != Instance.onFakeGoldUpdate) Instance.onFakeGoldUpdate(gold); }
+	public static void OnGoldUpdated(int gold) { if (null != Instance.onGoldUpdated) Instance.onGoldUpdated(gold); }
+	public static void OnHeroDefend(int tile_count) { if (null != Instance.onHeroDefend) Instance.onHeroDefend(tile_count); }
+	public static void OnHeroTakeDamage(int amount) { if (null != Instance.onHeroTakeDamage) Instance.onHeroTakeDamage(amount); }
+	public static void OnScreenshotTaken(int screenshot_index) { if (null != Instance.onScreenshotTaken) Instance.onScreenshotTaken(screenshot_index); }
+	public static void OnSetDamageToEnemyText(int damage) { if (null != Instance.onSetDamageToEnemyText) Instance.onSetDamageToEnemyText(damage); }
+	public static void OnRevive(float health) { if (null != Instance.onRevive) Instance.onRevive(health); }
+	public static void OnClearOverrideTiles(string state) { if (null != Instance.onClearOverrideTiles) Instance.onClearOverrideTiles(state); }
+	public static void OnItemPurchaseSuccess(string sku) { if (null != Instance.onItemPurchaseSuccess) Instance.onItemPurchaseSuccess(sku); }
+	public static void OnOverrideTileFades(string state) { if (null != Instance.onOverrideTileFades) Instance.onOverrideTileFades(state); }
+	public static void OnHeroSetWeaponEffect(int tile_type, int tile_count) { if (null != Instance.onHeroSetWeaponEffect) Instance.onHeroSetWeaponEffect(tile_type, tile_count); }
+	public static void OnItemPurchaseFailed(string sku, int response) { if (null != Instance.onItemPurchaseFailed) Instance.onItemPurchaseFailed(sku, response); }
+	public static void OnSetEffect(string element, int boost) { if (null != Instance.onSetEffect) Instance.onSetEffect(element, boost); }
+	public static void OnEnemyTakeDamage(int attack, TELROZOCharacterEnemy enemy) { if (null != Instance.onEnemyTakeDamage) Instance.onEnemyTakeDamage(attack, enemy); }
+	public static void OnEnemyKilled(TELROZOCharacterEnemy enemy) { if (null != Instance.onEnemyKilled) Instance.onEnemyKilled(enemy); }
+	public static void OnSpawnCollectable(TELROZOTile tile) { if (null != Instance.onSpawnCollectable) Instance.onSpawnCollectable(tile); }
+	public static void OnTileCleared(TILES tile) { if (null != Instance.onTileCleared) Instance.onTileCleared(tile); }
+	public static void OnWeaponSold(WEAPONS weapon) { if (null != Instance.onWeaponSold) Instance.onWeaponSold(weapon); }
+	public static void OnAchievementUnlocked(ACHIEVEMENTS.eID id) { if (null != Instance.onAchievementUnlocked) Instance.onAchievementUnlocked(id); }
+	public static void OnMultiplyPowerupDisabled(POWERUPS.eElement element) { if (null != Instance.onMultiplyPowerupDisabled) Instance.onMultiplyPowerupDisabled(element); }
+	public static void OnMultiplyPowerupEnabled(POWERUPS.eElement element) { if (null != Instance.onMultiplyPowerupEnabled) Instance.onMultiplyPowerupEnabled(element); }
+	public static void OnRevertFromOverride(eTileActiveState state) { if (null != Instance.onRevertFromOverride) Instance.onRevertFromOverride(state); }
+	public static void OnSelectScene(eTELROZOLevelNames scene) { if (null != Instance.onSelectScene) Instance.onSelectScene(scene); }
 }
