@@ -50,8 +50,7 @@ public static partial class Scenes
 		Add<RectTransform>("Interface");
 		foreach (string layer in new[] { "GAFLayer", "GAFLayerAttack", "GAFDead", "HeroView", "VideoDoubler" }) Add<RectTransform>(layer);
 		Add<UITileSpecialEffectManager>("TileSpecialEffects");
-		TELROZOAudioManager audio = Add<TELROZOAudioManager>("AudioManager");
-		foreach (eTELROZOAudioChannels channel in Enum.GetValues(typeof(eTELROZOAudioChannels))) audio.gameObject.AddComponent<TELROZOAudio>().channel = channel;
+		AddAudio();
 
 		// The slots start before the battle, which fills GPPowerupManager.scrolls at its start; asleep until their
 		// blank parent_object (a battle of its own) is swapped for the real one.

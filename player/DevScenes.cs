@@ -84,8 +84,7 @@ public static partial class Scenes
 	static void BuildMysteryBoxTest()
 	{
 		Add<TELROZOCharacterPool>("CharacterPool");
-		TELROZOAudioManager audio = Add<TELROZOAudioManager>("AudioManager");
-		foreach (eTELROZOAudioChannels channel in System.Enum.GetValues(typeof(eTELROZOAudioChannels))) audio.gameObject.AddComponent<TELROZOAudio>().channel = channel;
+		AddAudio();
 		Add<RectTransform>("PreGamePopups");
 		Add<LoadMysteryBox>("MysteryBoxTest");
 	}

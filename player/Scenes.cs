@@ -61,8 +61,14 @@ public static partial class Scenes
 		Add<BackButtonScanner>("BackButtonScanner");
 		Add<GKSNTP>("GKSNTP");
 		Add<TELROZOCharacterPool>("CharacterPool");
+		AddAudio();
+		Add<TELROZOAudioLoader>("AudioLoader").audio = null;
+	}
+
+	// The audio manager with one TELROZOAudio per channel.
+	static void AddAudio()
+	{
 		TELROZOAudioManager audio = Add<TELROZOAudioManager>("AudioManager");
 		foreach (eTELROZOAudioChannels channel in Enum.GetValues(typeof(eTELROZOAudioChannels))) audio.gameObject.AddComponent<TELROZOAudio>().channel = channel;
-		Add<TELROZOAudioLoader>("AudioLoader").audio = null;
 	}
 }

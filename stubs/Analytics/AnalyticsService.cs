@@ -1,14 +1,10 @@
-// Stand-in for the analytics service: records and prints events, screens and transactions.
-using System.Collections.Generic;
+// Stand-in for the analytics service: prints events, screens and transactions.
 using UnityEngine;
 
 public static class AnalyticsService
 {
-	public static readonly List<string> Sent = new List<string>();
-
 	static void Send(string hit)
 	{
-		Sent.Add(hit);
 		Debug.Log("[analytics] " + hit);
 	}
 

@@ -56,9 +56,7 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
 		public void SetFloat(string name, float value) { props[name] = value; }
-		public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0f;
 		public void SetVector(string name, Vector4 value) { props[name] = value; }
-		public Vector4 GetVector(string name) => props.TryGetValue(name, out object v) && v is Vector4 f ? f : default;
 		public void SetColor(string name, Color value) { props[name] = value; }
 		public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : default;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }

@@ -1,16 +1,12 @@
-// Stand-in for Unity's Resources and TextAsset: blank prefabs and placeholder assets named after their path; TextAsset reads <ResourcesRoot>/<path>.txt.
+// Stand-in for Unity's Resources and TextAsset: blank prefabs and placeholder assets named after their path.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		readonly byte[] data;
-		TextAsset() : this(new byte[0]) { }
-		internal TextAsset(byte[] data) { this.data = data; }
-		public byte[] bytes => data;
+		public byte[] bytes => new byte[0];
 	}
 
 	public sealed class Resources
@@ -38,12 +34,7 @@ namespace UnityEngine
 			}
 			string key = type.FullName + ":" + path;
 			if (cache.TryGetValue(key, out Object a)) return a;
-			if (type == typeof(TextAsset))
-			{
-				string file = Path.Combine(UnityHost.ResourcesRoot, path + ".txt");
-				a = File.Exists(file) ? new TextAsset(File.ReadAllBytes(file)) : null;
-			}
-			else if (!type.IsAbstract) a = (Object)Prefabs.New(type);
+			if (!type.IsAbstract) a = (Object)Prefabs.New(type);
 			if (a != null) a._name = last;
 			return cache[key] = a;
 		}

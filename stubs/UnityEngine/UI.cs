@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 		public virtual Color color { get => m_Color; set => m_Color = value; }
 		public RectTransform rectTransform => transform as RectTransform;
 		public virtual Material material { get; set; }
-		public bool raycastTarget = true;
 	}
 
 	public class MaskableGraphic : Graphic { }
@@ -74,7 +73,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged = new SliderEvent();
 		[SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
 		public bool wholeNumbers;
-		public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
 		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
 		public float value
 		{
@@ -107,7 +105,5 @@ namespace UnityEngine.UI
 		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 		public Constraint constraint;
 		public int constraintCount = 2;
-		public Vector2 cellSize = new Vector2(100, 100);
-		public Vector2 spacing;
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity player loop: the host API the console player and tests drive (frames, scenes, input), and the scene's bookkeeping.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine.SceneManagement;
 
@@ -21,19 +20,6 @@ namespace UnityEngine
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
 		internal static bool inEndOfFrame;
-		static string resourcesRoot;
-
-		public static string ResourcesRoot
-		{
-			get
-			{
-				if (resourcesRoot != null) return resourcesRoot;
-				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-					for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
-						if (Directory.Exists(Path.Combine(d.FullName, "src", "Resources"))) return resourcesRoot = Path.Combine(d.FullName, "src", "Resources");
-				return Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources");
-			}
-		}
 
 		public static void LoadFirstScene(string name) => SceneManager.Build(name);
 
