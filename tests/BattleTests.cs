@@ -1,4 +1,4 @@
-// The battle (J11-J16, J19, J37): a level played through the scene table with chains drawn on the board.
+// The battle: a level played through the scene table with chains drawn on the board.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,7 +85,7 @@ public class BattleTests : GameTest
 	static IEnumerable<TELROZOTile> Iced => TELROZOJewelsPanel.grid.Cast<TELROZOTile>().Where(t => null != t && t.isInfected && ENEMIES.eSpecialAttacks.ICE == t.InfectionType);
 
 	[Fact]
-	public void J11_LevelIsPlayedFromTheRunOnToVictory()
+	public void ALevelIsPlayedFromTheRunOnToVictory()
 	{
 		Battle(4);
 		Assert.Equal(new[] { "Mummy", "Bad Knight" }, TELROZOLevel.currentWaveEnemies.Select(e => e.name));
@@ -99,7 +99,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J12_ChainOfThreeDestroysItsTilesAndCostsAMove_ChainOfTwoReverts()
+	public void AChainOfThreeDestroysItsTilesAndCostsAMoveAndAChainOfTwoReverts()
 	{
 		Battle(4);
 		string two = Chain(2);
@@ -122,7 +122,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J13_HintAppearsAfterTheClueDelayAndGoesOnTouch()
+	public void AHintAppearsAfterTheClueDelayAndGoesOnTouch()
 	{
 		Battle(4);
 		Turn(Chain(3));
@@ -138,7 +138,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J14_EnemySpecialInfectsATile()
+	public void AnEnemySpecialInfectsATile()
 	{
 		Battle(4);
 		Assert.Equal(ENEMIES.eSpecialAttacks.ICE, TELROZOLevel.currentWaveEnemies[1].enemyType.SpecialAttacks);
@@ -149,7 +149,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J15_GemReachingTheBottomIsCollectedAndCounted()
+	public void AGemReachingTheBottomIsCollectedAndCounted()
 	{
 		Inventory.ShamusFirstAllDead = false;
 		Battle(1);
@@ -165,7 +165,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J16_PowerupFromASlotIsCastAndItsStockDrops()
+	public void APowerupFromASlotIsCastAndItsStockDrops()
 	{
 		DB.POWERUPS.FIREBALLSTORM.Unlock();
 		Inventory.SetPowerupStock("FIREBALLSTORM", 2);
@@ -185,7 +185,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J19_PauseStopsTheBoardAndContinueResumes()
+	public void PauseStopsTheBoardAndContinueResumes()
 	{
 		Battle(4);
 		Run("call PauseButton OnPause");
@@ -200,7 +200,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void J37_DeveloperConsoleTogglesFromTheBattle()
+	public void TheDeveloperConsoleTogglesFromTheBattle()
 	{
 		MainMenu.__developer_mode__ = true;
 		Battle(4);

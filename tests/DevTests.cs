@@ -144,10 +144,18 @@ public class DevTests : GameTest, IClassFixture<DebugServerFixture>
 		Assert.Equal(new[] { "Level_0", "Level_1", "Level_2" }, GameObject.Find("Map").GetComponentsInChildren<WMapArea>().Select(a => a.name));
 
 		UnityHost.Reset();
-		string file = "Assets/Resources/node_positions.txt";
-		Start("MapEditor", "frames 1");
-		string written = File.ReadAllText(file);
-		Directory.Delete("Assets", true);
+		string cwd = Directory.GetCurrentDirectory(), temp = Directory.CreateTempSubdirectory().FullName, written;
+		Directory.SetCurrentDirectory(temp);
+		try
+		{
+			Start("MapEditor", "frames 1");
+			written = File.ReadAllText("Assets/Resources/node_positions.txt");
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(cwd);
+			Directory.Delete(temp, true);
+		}
 		Assert.Equal(3, Regex.Matches(written, "<instance>").Count);
 		Assert.Contains("position=(200.0, 100.0, 0.0)", written);
 	}

@@ -116,6 +116,7 @@ public class ScreenTests : GameTest
 		Run("call GameOver(Clone) OnCloseGameOverScreenClickVideo", "wait 1");
 		Assert.Contains("[ads] rewarded video 'DefaultRewardedVideo' watched to the end", Printed);
 		Assert.Equal(TELROZOCharacterHero.TotalHealth / 2, TELROZOCharacterHero.currentHeroHealth);
+		Assert.True(Inventory.HasAchievement(DBTypes.ACHIEVEMENTS.eID.The_Game_Developer_Thanks));
 		Assert.Equal(500, Inventory.Coins);
 
 		HeroDies();

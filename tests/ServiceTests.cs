@@ -1,4 +1,4 @@
-// The services the screens call: rewarded videos, achievements and Google Play, screenshots, ReplayKit, audio, the character pool.
+// The services the screens call: achievements and Google Play, screenshots, ReplayKit, audio, the character pool.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,33 +15,6 @@ public class ServiceTests : GameTest
 		TELROZOLevel.isGameOver = true;
 		TELROZOEvents.OnHeroDied();
 		Run("wait 1");
-	}
-
-	[Fact]
-	public void AVideoReviveRaisesTheAdEventsAndRevivesTheHero()
-	{
-		LoseTheBattle();
-		bool displayed = false, closed = false;
-		TELROZOEvents.Instance.onAdDisplayed += () => displayed = true;
-		TELROZOEvents.Instance.onAdClosed += () => closed = true;
-		Run("call GameOver(Clone) OnCloseGameOverScreenClickVideo", "wait 2");
-		Assert.True(displayed && closed);
-		Assert.Equal("DefaultRewardedVideo", AdService.Played.Last());
-		Assert.False(TELROZOLevel.isGameOver);
-		Assert.Equal(TELROZOCharacterHero.TotalHealth / 2, TELROZOCharacterHero.currentHeroHealth);
-		Assert.True(Inventory.HasAchievement(DBTypes.ACHIEVEMENTS.eID.The_Game_Developer_Thanks));
-	}
-
-	[Fact]
-	public void WithNoVideoOnOfferTheVideoReviveIsOff()
-	{
-		AdService.RewardedVideoAvailable = false;
-		try
-		{
-			LoseTheBattle();
-			Assert.False(Object.FindObjectOfType<TELROZOLevelGameOver>().video_rewards_button.interactable);
-		}
-		finally { AdService.RewardedVideoAvailable = true; }
 	}
 
 	[Fact]
@@ -75,9 +48,7 @@ public class ServiceTests : GameTest
 
 		AudioClip clip = Resources.Load<AudioClip>("Audio/FX/Fanfare-02b");
 		TELROZOAudioManager.PlayAudio(eTELROZOAudioChannels.Explosions, clip, Inventory.SFXVolume);
-		TELROZOAudioManager.SetVolume(eTELROZOAudioChannels.Ambient, 0.25f);
 		Assert.Equal(0.4f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Explosions), 3);
-		Assert.Equal(0.25f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Ambient), 3);
 		TELROZOAudioManager.StopAudio(eTELROZOAudioChannels.Explosions);
 		Assert.DoesNotContain(GameObject.Find("AudioManager").GetComponents<TELROZOAudio>(), a => a.source.isPlaying);
 

@@ -1,13 +1,11 @@
 // Stand-in for the rewarded-video ad network: a video is always on offer (unless the host says none is)
 // and "plays" at once, watched to the end, calling back the caller.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class AdService
 {
 	public static bool RewardedVideoAvailable = true;
-	public static readonly List<string> Played = new List<string>();
 
 	public static bool IsRewardedVideoAvailable()
 	{
@@ -19,7 +17,6 @@ public static class AdService
 	{
 		if (!RewardedVideoAvailable)
 			return false;
-		Played.Add(placement);
 		Debug.Log("[ads] rewarded video '" + placement + "' watched to the end");
 		if (finished != null)
 			finished(true);
