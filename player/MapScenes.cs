@@ -3,6 +3,7 @@
 using System;
 using MBS;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -27,6 +28,8 @@ public static partial class Scenes
 			w.Focus = eBackButtonFocus.WorldMapMenu;
 			w.language_select_scene = eTELROZOLevelNames._5_LanguageSelect;
 			w.button_positions = new[] { Layout(), Layout(), Layout() };
+			UnityEventTools.AddVoidPersistentListener(w.music_vol.onValueChanged, w.OnBGVolumeChanged);
+			UnityEventTools.AddVoidPersistentListener(w.sound_effects_vol.onValueChanged, w.OnSFXVolumeChanged);
 		};
 		prefabs["Screens/Config_1_MagicSelect"] = c =>
 		{
@@ -38,18 +41,21 @@ public static partial class Scenes
 		{
 			if (!(c is GKSIAP iap)) return;
 			iap.Focus = eBackButtonFocus.IAPScreen;
-			iap.close_button.gameObject.AddComponent<TELROZOSheetAudio>();
+			iap.close_button.gameObject.AddComponent<TELROZOSheetAudio>().clip_id = "QUIT";
+			UnityEventTools.AddVoidPersistentListener(iap.close_button.onClick, iap.OnCloseClicked);
 			iap.coins = new GKSIAPDATA[4];
 			for (int i = 0; i < 4; i++)
 			{
 				string pack = "Prefabs/GKSIAP/Pack" + i;
 				Transform parent = Part<Button>(pack, iap.transform).transform;
+				UnityEventTools.AddIntPersistentListener(parent.GetComponent<Button>().onClick, iap.OnPurchaseClicked, i);
 				iap.coins[i] = new GKSIAPDATA
 				{
 					price = Part<TextMeshProUGUI>(pack + "/price", parent), price_locked = Part<TextMeshProUGUI>(pack + "/price_locked", parent),
 					label_text = Part<TextMeshProUGUI>(pack + "/label", parent), reward_text = Part<TextMeshProUGUI>(pack + "/reward", parent),
 					ribbon = Part<Transform>(pack + "/ribbon", parent).gameObject, disabled_button = Part<Transform>(pack + "/disabled", parent).gameObject
 				};
+				iap.coins[i].disabled_button.SetActive(false);
 			}
 		};
 		prefabs["Prefabs/MysteryGiftReceive"] = c =>
@@ -94,6 +100,7 @@ public static partial class Scenes
 		WMap map = Add<WMap>("Map", canvas);
 		map.level_start = start;
 		map.nav_armoury.name = "NavArmoury";
+		map.nav_armoury.AddComponent<Button>().onClick.AddListener(map.OpenArmoury);
 		for (int i = 0; i < DB.LEVEL_DATA.Length; i++) Add<WMapArea>("Level_" + i, map.transform).level = i;
 
 		MainMenu menu = Add<MainMenu>("_0_MenuScene", canvas);

@@ -60,7 +60,7 @@ public class MapTests : GameTest
 	[Fact]
 	public void AVolumeChangeIsSavedWhenTheSettingsClose()
 	{
-		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call music_vol set_value 0.25", "call Options(Clone) OnBGVolumeChanged");
+		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call music_vol set_value 0.25");
 		Assert.Equal(0.25f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Ambient));
 		Assert.Equal(" v 1.0.4", Text("version"));
 		Run("call Options(Clone) CloseOptionsPanel", "call Options(Clone) SlidingWindowClosed", "frames 2");
@@ -132,7 +132,8 @@ public class MapTests : GameTest
 		Assert.Equal(0, Inventory.Weapons.Int(DB.WEAPONS.RUSTYSWORD.ID));
 		Assert.Equal(100, Inventory.Coins);
 		Assert.NotNull(Object.FindObjectOfType<GKSIAP>());
-		Run("wait 1", "call GKSIAP(Clone) OnCloseClicked", "wait 1");
+		Run("wait 1", "click close_button", "wait 1");
+		Assert.Null(Object.FindObjectOfType<GKSIAP>());
 	}
 
 	[Theory]
@@ -149,7 +150,7 @@ public class MapTests : GameTest
 		Assert.Equal(!paid, null != Object.FindObjectOfType<GKSIAP>());
 		if (!paid)
 		{
-			Run("wait 1", "call GKSIAP(Clone) OnCloseClicked", "wait 1");
+			Run("wait 1", "click close_button", "wait 1");
 			Assert.Null(Object.FindObjectOfType<GKSIAP>());
 			return;
 		}
@@ -234,7 +235,9 @@ public class MapTests : GameTest
 		Map();
 		int coins = Inventory.Coins;
 		Inventory.ShowInAppPurchaseDialog();
-		Run("frames 2", "call GKSIAP(Clone) OnPurchaseClicked 0", "wait 5");
+		Run("frames 2");
+		Assert.Null(Find("disabled"));
+		Run("click Pack0", "wait 5");
 		Assert.Equal(paid ? coins + DB.IAP[0].reward : coins, Inventory.Coins);
 		Assert.Contains(paid ? "billing: consume" : "IAP_ID/Error", Printed);
 		if (paid) return;
