@@ -66,9 +66,12 @@ public static class Program
 		}
 	}
 
+	// NAME finds as GameObject.Find does; NAME#N is the n-th active object of that name.
 	static GameObject Find(string name)
 	{
-		GameObject go = GameObject.Find(name);
+		string[] nth = name.Split('#');
+		GameObject go = nth.Length == 1 ? GameObject.Find(name) : UnityHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>())
+			.Select(t => t.gameObject).Where(g => g.name == nth[0]).ElementAtOrDefault(int.Parse(nth[1]) - 1);
 		if (null == go) throw new ArgumentException("no active object " + name);
 		return go;
 	}

@@ -333,7 +333,7 @@ public class HPowerup : MonoBehaviour, IBackButton
 		}
 
 		if (!Inventory.PayOrDoIAP (p.Cost () )) {
-			SelectableSlot -= 1;
+			if (elements [target_slot].powerup != p) SelectableSlot -= 1;
 			TELROZOGoogleAnalithics.CreateIAPEvent (eGALabels.From_Powerup_NAME, 1, p.ID, string.Empty);
 			return;
 		}

@@ -196,6 +196,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 
         yield return new WaitForSeconds(post_complete_recording_delay);
 
+        screenshots_panel = TELROZOScreenshots.SpawnInstance();
         FinishedDisplayingScreen();
     }
 

@@ -1,5 +1,6 @@
 // The world map's jobs: title menu, credits, settings, language, level start, armoury, magic shop, tavern,
 // loading scene, mystery gift, reminder, coin store, end of game, back button and the save.
+using System.Linq;
 using MBS;
 using TMPro;
 using UnityEngine;
@@ -157,6 +158,21 @@ public class MapTests : GameTest
 		Run("call pagination OnContinueClicked", "wait 3");
 		Assert.Equal(p.ID, Inventory.inventory.GetFirstNodeOfType("Data").String("EQ0"));
 		Assert.Equal("_3_GameScene", Scene);
+	}
+
+	// The cards all have one name; an unpaid top-up of a slotted spell opens the store and leaves the slots as they were.
+	[Fact]
+	public void FourSpellsFillFourSlotsAndAnUnpaidTopUpShiftsNone()
+	{
+		foreach (DBTypes.POWERUPS p in DB.POWERUPS) p.Unlock();
+		Inventory.Coins = 20000;
+		Map("click Level_0", "frames 2", "call _4_LevelStart ShowMagicEquipSscreen", "wait 1", "click PowerupSelectPrefab(Clone)#2");
+		Inventory.Coins = 0;
+		Run("click PowerupSelectPrefab(Clone)#2", "wait 1", "click close_button", "wait 1");
+		Inventory.Coins = 20000;
+		Run("click PowerupSelectPrefab(Clone)#3", "click PowerupSelectPrefab(Clone)#4", "click PowerupSelectPrefab(Clone)#1");
+		string[] slots = HPowerup._instance.element_parent.GetComponentsInChildren<UIPowerupElement>().Select(e => e.description.text + " " + e.counter.text).ToArray();
+		Assert.Equal(new[] { "Ice Boost 2", "Fire Boost 2", "Lightning Boost 2", "Berserker 2" }, slots);
 	}
 
 	[Fact]

@@ -122,8 +122,11 @@ public class ServiceTests : GameTest
 		Start("_3_GameScene", "wait 14");
 		Run(BattleTests.Chain(3), "frames 2");
 		Assert.NotNull(TELROZOScreenshots.screenshots[0]);
-		TELROZOScreenshots panel = TELROZOScreenshots.SpawnInstance();
-		Run("frames 1", "call ScreenShotsPanelPrefab(Clone) PreviewImage 0", "wait 1");
+		TELROZOEvents.OnVictory();
+		Run("wait 7");
+		while (TELROZOStarAward.cueue.Count > 0) Run("call " + TELROZOStarAward.cueue[0].name + " OnStarSettled");
+		Run("wait 2", "call ScreenShotsPanelPrefab(Clone) PreviewImage 0", "wait 1");
+		TELROZOScreenshots panel = Object.FindObjectOfType<TELROZOScreenshots>();
 		TELROZOScreenshotShare share = Object.FindObjectOfType<TELROZOScreenshotShare>();
 		Assert.NotNull(share.to_share.sprite);
 		Assert.Same(panel.screenshot_images[0].sprite, share.to_share.sprite);
