@@ -74,7 +74,7 @@ public static partial class Scenes
 		}
 		Add<PreviewAnimations>("PreviewAnimations");
 		TestSortingLayersOnGaf test = Add<TestSortingLayersOnGaf>("TestSortingLayersOnGaf");
-		test.enemy_character.AddComponent<Renderer>();
+		test.enemy_character = Use(test.enemy_character.transform, GameObject.Find("Mummy").transform).gameObject;
 		test.enemy_scale = new[] { 1f, 1.5f, 2f };
 		foreach (string name in new[] { "Explosion", "Smoke" }) Add<GAFMovieClip>(name, test.effects.transform).gameObject.AddComponent<Renderer>();
 		Add<SpriteContents>("SpriteContents");

@@ -9,6 +9,9 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+	// The title menu's developer switch, as a developer build sets it in the inspector (the player's --developer).
+	public static bool Developer;
+
 	static partial void AddMap()
 	{
 		table["_1_WorldMap"] = BuildWorldMap;
@@ -98,7 +101,7 @@ public static partial class Scenes
 		Add<TextMeshProUGUI>("count", start.element_prefab);
 
 		WMap map = Add<WMap>("Map", canvas);
-		map.level_start = start;
+		map.level_start = Use(map.level_start, start);
 		map.nav_armoury.name = "NavArmoury";
 		map.nav_armoury.AddComponent<Button>().onClick.AddListener(map.OpenArmoury);
 		for (int i = 0; i < DB.LEVEL_DATA.Length; i++) Add<WMapArea>("Level_" + i, map.transform).level = i;
@@ -106,7 +109,8 @@ public static partial class Scenes
 		MainMenu menu = Add<MainMenu>("_0_MenuScene", canvas);
 		menu.alt_levl_to_load = eTELROZOLevelNames._1_WorldMap;
 		menu.Focus = eBackButtonFocus.MainMenu;
-		menu.DeveloperMode = true;
+		menu.DeveloperMode = Developer;
+		menu.developerMenu.AddComponent<Button>().onClick.AddListener(menu.EnterDeveloperMenu);
 		UnityEngine.Object.Destroy(menu.CreditsScreen);
 		menu.CreditsScreen = Resources.Load<Transform>("Credits").gameObject;
 		if (menu.CreditsScreen.transform.childCount == 0) Part<GSKCreditsScreen>("Credits/Text", menu.CreditsScreen.transform);

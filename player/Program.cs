@@ -14,13 +14,18 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string scene = Scenes.Boot;
+		int notification = -1;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 			else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[++i]));
 			else if (args[i] == "--edit") UnityHost.EditMode = true;
+			else if (args[i] == "--developer") Scenes.Developer = true;
+			else if (args[i] == "--notification" && i + 1 < args.Length) notification = int.Parse(args[++i]);
 		}
 		Start(scene);
+		// The native side's call at launch, with the id of the notification the app was opened from.
+		if (notification >= 0) TELROZONative.OnAndroidAppLoaded(notification);
 		string line;
 		while (!UnityHost.QuitRequested && null != (line = Console.ReadLine()))
 		{

@@ -16,5 +16,14 @@ public class BootTest : GameTest
 		Assert.Equal(eBackButtonFocus.MainMenu, BackButtonScanner.current_focus);
 	}
 
+	[Fact]
+	public void ALaunchFromTheReminderNotificationIsKnownToTheGame()
+	{
+		System.Console.SetIn(new System.IO.StringReader("wait 1\nquit\n"));
+		Program.Main(new[] { "--notification", "1" });
+		Assert.True(TELROZONative.WasLoadedFromNotification);
+		Assert.Contains("Was launched from notification: True", Printed);
+	}
+
 	static float GameObjectColor(string name) => UnityEngine.GameObject.Find(name).GetComponent<UnityEngine.UI.Image>().color.a;
 }

@@ -125,11 +125,12 @@ public class DevTests : GameTest, IClassFixture<DebugServerFixture>
 		Run("click button_Special");
 		Assert.All(UnityEngine.Object.FindObjectsOfType<TELROZOCharacterBase>(), c => Assert.Equal("Idle", c.characterClip.sequenceIndexToName(c.characterClip.getCurrentSequenceIndex())));
 
-		Renderer enemy = Get<Renderer>("enemy_character"), effect = Get<Renderer>("Explosion");
+		Renderer enemy = Get<Renderer>("Mummy/character_clip"), effect = Get<Renderer>("Explosion");
 		Assert.Equal(new[] { "GAF", "GafOverlay" }, new[] { enemy.sortingLayerName, effect.sortingLayerName });
 		Run("key L", "key S", "key E");
 		Assert.Equal(new[] { "GafOverlay", "GAF" }, new[] { enemy.sortingLayerName, effect.sortingLayerName });
-		Assert.Equal(1.5f, enemy.transform.localScale.x);
+		Assert.Contains("character_clip\tGafOverlay", GUI.shown);
+		Assert.Equal(1.5f, GameObject.Find("Mummy").transform.localScale.x);
 		Assert.Null(GameObject.Find("Explosion"));
 		GAFMovieClip smoke = Get<GAFMovieClip>("Smoke");
 		Run("key T", "wait 4");
