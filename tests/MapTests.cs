@@ -1,5 +1,6 @@
 // The world map's jobs: title menu, credits, settings, language, level start, armoury, magic shop, tavern,
 // loading scene, mystery gift, reminder, coin store, end of game, back button and the save.
+using System.Linq;
 using MBS;
 using TMPro;
 using UnityEngine;
@@ -60,7 +61,7 @@ public class MapTests : GameTest
 	[Fact]
 	public void AVolumeChangeIsSavedWhenTheSettingsClose()
 	{
-		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call music_vol set_value 0.25", "call Options(Clone) OnBGVolumeChanged");
+		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call music_vol set_value 0.25");
 		Assert.Equal(0.25f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Ambient));
 		Assert.Equal(" v 1.0.4", Text("version"));
 		Run("call Options(Clone) CloseOptionsPanel", "call Options(Clone) SlidingWindowClosed", "frames 2");
@@ -134,7 +135,8 @@ public class MapTests : GameTest
 		Assert.Equal(0, Inventory.Weapons.Int(DB.WEAPONS.RUSTYSWORD.ID));
 		Assert.Equal(100, Inventory.Coins);
 		Assert.NotNull(Object.FindObjectOfType<GKSIAP>());
-		Run("wait 1", "call GKSIAP(Clone) OnCloseClicked", "wait 1");
+		Run("wait 1", "click close_button", "wait 1");
+		Assert.Null(Object.FindObjectOfType<GKSIAP>());
 	}
 
 	[Theory]
@@ -151,13 +153,28 @@ public class MapTests : GameTest
 		Assert.Equal(!paid, null != Object.FindObjectOfType<GKSIAP>());
 		if (!paid)
 		{
-			Run("wait 1", "call GKSIAP(Clone) OnCloseClicked", "wait 1");
+			Run("wait 1", "click close_button", "wait 1");
 			Assert.Null(Object.FindObjectOfType<GKSIAP>());
 			return;
 		}
 		Run("call pagination OnContinueClicked", "wait 3");
 		Assert.Equal(p.ID, Inventory.inventory.GetFirstNodeOfType("Data").String("EQ0"));
 		Assert.Equal("_3_GameScene", Scene);
+	}
+
+	// The cards all have one name; an unpaid top-up of a slotted spell opens the store and leaves the slots as they were.
+	[Fact]
+	public void FourSpellsFillFourSlotsAndAnUnpaidTopUpShiftsNone()
+	{
+		foreach (DBTypes.POWERUPS p in DB.POWERUPS) p.Unlock();
+		Inventory.Coins = 20000;
+		Map("click Level_0", "frames 2", "call _4_LevelStart ShowMagicEquipSscreen", "wait 1", "click PowerupSelectPrefab(Clone)#2");
+		Inventory.Coins = 0;
+		Run("click PowerupSelectPrefab(Clone)#2", "wait 1", "click close_button", "wait 1");
+		Inventory.Coins = 20000;
+		Run("click PowerupSelectPrefab(Clone)#3", "click PowerupSelectPrefab(Clone)#4", "click PowerupSelectPrefab(Clone)#1");
+		string[] slots = HPowerup._instance.element_parent.GetComponentsInChildren<UIPowerupElement>().Select(e => e.description.text + " " + e.counter.text).ToArray();
+		Assert.Equal(new[] { "Ice Boost 2", "Fire Boost 2", "Lightning Boost 2", "Berserker 2" }, slots);
 	}
 
 	[Fact]
@@ -236,7 +253,9 @@ public class MapTests : GameTest
 		Map();
 		int coins = Inventory.Coins;
 		Inventory.ShowInAppPurchaseDialog();
-		Run("frames 2", "call GKSIAP(Clone) OnPurchaseClicked 0", "wait 5");
+		Run("frames 2");
+		Assert.Null(Find("disabled"));
+		Run("click Pack0", "wait 5");
 		Assert.Equal(paid ? coins + DB.IAP[0].reward : coins, Inventory.Coins);
 		Assert.Contains(paid ? "billing: consume" : "IAP_ID/Error", Printed);
 		if (paid) return;
