@@ -13,6 +13,19 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Launch(args);
+		string line;
+		while (!UnityHost.QuitRequested && null != (line = Console.ReadLine()))
+		{
+			Run(line);
+		}
+		if (!UnityHost.QuitRequested) Application.Quit();
+		return 0;
+	}
+
+	// Reads the options and starts the first scene.
+	public static void Launch(string[] args)
+	{
 		string scene = Scenes.Boot;
 		int notification = -1;
 		for (int i = 0; i < args.Length; i++)
@@ -26,13 +39,6 @@ public static class Program
 		Start(scene);
 		// The native side's call at launch, with the id of the notification the app was opened from.
 		if (notification >= 0) TELROZONative.OnAndroidAppLoaded(notification);
-		string line;
-		while (!UnityHost.QuitRequested && null != (line = Console.ReadLine()))
-		{
-			Run(line);
-		}
-		if (!UnityHost.QuitRequested) Application.Quit();
-		return 0;
 	}
 
 	public static void Start(string scene)

@@ -19,8 +19,8 @@ public class BootTest : GameTest
 	[Fact]
 	public void ALaunchFromTheReminderNotificationIsKnownToTheGame()
 	{
-		System.Console.SetIn(new System.IO.StringReader("wait 1\nquit\n"));
-		Program.Main(new[] { "--notification", "1" });
+		Program.Launch(new[] { "--notification", "1" });
+		Run("wait 1");
 		Assert.True(TELROZONative.WasLoadedFromNotification);
 		Assert.Contains("Was launched from notification: True", Printed);
 	}
