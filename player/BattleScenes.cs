@@ -86,6 +86,7 @@ public static partial class Scenes
 		{
 			enemies.health_bars[i] = Add<Slider>("Enemy" + (i + 1) + "Bar", enemies.transform);
 			enemies.moves_texts[i] = Add<Text>("Moves", enemies.health_bars[i].transform);
+			Add<Image>("Fill", enemies.health_bars[i].transform);
 		}
 		GAME.PlayerStatsView hero = Add<GAME.PlayerStatsView>("PlayerStatsView");
 		hero.moves_text = Use(hero.moves_text, Add<Text>("MovesShield", hero.transform));

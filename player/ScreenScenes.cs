@@ -1,5 +1,6 @@
 // The prefabs of the battle's screens: victory results, dialogue bubble, game over, level-up, Shamus.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -9,6 +10,9 @@ public static partial class Scenes
 		prefabs["Screens/LevelVictory"] = c =>
 		{
 			if (!(c is TELROZOLevelVictory v)) return;
+			v.continue_button.SetActive(false);
+			v.rewards_banner_object.AddComponent<Animator>();
+			v.coins_counter_id = "COIN";
 			v.stars = new TELROZOStarAward[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -29,5 +33,7 @@ public static partial class Scenes
 				answer.index = i;
 			}
 		};
+		// Shamus's arrow, which takes the alpha of what it points at.
+		prefabs["Prefabs/ShamusGlobal"] = c => { if (c is TELROZOShamusDialogue s) s.arrow.gameObject.AddComponent<Image>(); };
 	}
 }

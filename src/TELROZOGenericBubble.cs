@@ -272,7 +272,7 @@ public class TELROZOGenericBubble : MonoBehaviour
 		default:
 			break;
 		}
-		while (arrow_current_size != arrow_target_size)
+		while (arrow_current_size != arrow_target_size && bubblestate.CompareState (eDialogueBubbleState.OpeningUp))
 		{
 			arrow_current_size = Vector2.SmoothDamp (arrow_current_size, arrow_target_size, ref _arrow_size_runner, arrow_scale_speed);
 			if (arrow_target_size.x - arrow_current_size.x < 5f)

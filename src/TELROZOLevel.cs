@@ -95,6 +95,7 @@ public class TELROZOLevel
 		isPaused = video_revive_used = false;
 		PointsFromTiles = new int[6];
 		remainingMoves = GKSGAMESTATEBASE.Instance.use_level_turns_system ? DB.LEVEL_DATA[CurrentLevelInfo.ID].Moves : Int32.MaxValue;
+		PlayerStatsView.Instance.SetMoves(remainingMoves);
 		TurnSTILES = new List<string[]>();
 		CurrentLevelInfo.GenerateObjectives();
 	}

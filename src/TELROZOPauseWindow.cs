@@ -24,6 +24,7 @@ public class TELROZOPauseWindow : MonoBehaviour
 	{
 		TELROZOAudioLoader.Instance.Play("QUITFROMPAUSE");
 		TELROZOLevel.isPaused = false;
+		if (null != TELROZOShamusDialogue.Instance) TELROZOShamusDialogue.Instance.EndConversation();
 		TELROZOEvents.OnFlee();
 		Destroy(gameObject);
 	}

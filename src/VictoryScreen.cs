@@ -20,6 +20,9 @@ public class VictoryScreen : MonoBehaviour
 	{
 		int id = TELROZOLevel.CurrentLevelInfo.ID;
 		TELROZOLevelVictory.gold_bonus = TELROZOLevel.CurrentLevelInfo.GoldBonus;
+		// a revive lifts the moves' limit (Int32.MaxValue, less the moves since): none of them are left to count
+		if (TELROZOLevel.remainingMoves > DB.LEVEL_DATA[id].Moves)
+			TELROZOLevel.remainingMoves = 0;
 		if (TELROZOLevel.currentScore > Inventory.LevelScore(id))
 			Inventory.SetLevelScore(id, TELROZOLevel.currentScore);
 		if (TELROZOLevel.level_xp > Inventory.LevelXP(id))

@@ -27,7 +27,7 @@ public class BattleTests : GameTest
 		AwaitInput();
 	}
 
-	static bool Ready => Game.IsIdle && GKSBOARDSTATE.CurrentState == BoardState.ACCEPT_INPUT && TELROZOCharacterHero.IsIdle && TELROZOCharacterEnemy.standing_idle && TELROZOEnemyProjectile.NoProjectilesFlying && At(3, 3).Alpha >= 1f;
+	internal static bool Ready => Game.IsIdle && GKSBOARDSTATE.CurrentState == BoardState.ACCEPT_INPUT && TELROZOCharacterHero.IsIdle && TELROZOCharacterEnemy.standing_idle && TELROZOEnemyProjectile.NoProjectilesFlying && At(3, 3).Alpha >= 1f;
 
 	void AwaitInput()
 	{
@@ -247,8 +247,9 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void MovesRunningOutEndInTheGameOverScreen()
+	public void MovesRunningOutEndInTheGameOverScreenAndAVictoryAfterTheReviveEnds()
 	{
+		PopupLevelup.points_available = 0;
 		Battle(4);
 		Turn(Chain(3));
 		TELROZOLevel.RemainingMoves = 1;
@@ -259,5 +260,34 @@ public class BattleTests : GameTest
 		Assert.Equal(GameState.GAME_OVER, Game.CurrentState);
 		Assert.Equal(LevelStatusTypes.IN_PROGRESS, Game.LevelStatus);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<TELROZOLevelGameOver>());
+
+		Run("call GameOver(Clone) OnCloseGameOverScreenClick", "wait 1");
+		AwaitInput();
+		Turn(Chain(3));
+		Assert.False(TELROZOLevel.isGameOver);
+		int coins = Inventory.Coins;
+		TELROZOEvents.OnVictory();
+		Run("wait 9");
+		Assert.True(UnityEngine.Object.FindObjectOfType<TELROZOLevelVictory>().continue_button.activeSelf);
+		Assert.Equal(0, TELROZOLevel.remainingMoves);
+		Assert.Equal(TELROZOLevel.currentScore, Inventory.LevelScore(4));
+		Assert.Equal(coins + 1000, Inventory.Coins);
+		Run("call LevelVictory(Clone) OnCloseGameOverScreenClick", "wait 4");
+		Assert.Equal("_1_WorldMap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void TheMovesAreShownFromTheStart()
+	{
+		Battle(4);
+		Assert.Equal("30", PlayerStatsView.Instance.moves_text.text);
+	}
+
+	[Fact]
+	public void TheHillsLevelOpensWithAChainToDraw()
+	{
+		Battle(2);
+		Turn(Chain(3));
+		Assert.Equal(29, TELROZOLevel.RemainingMoves);
 	}
 }

@@ -74,26 +74,52 @@ public class ScreenTests : GameTest
 		Assert.Equal(eUDEAState.Idle, UDEA.State);
 	}
 
-	[Fact]
-	public void ShamusTutorialPointsAtItsTargetsTurnByTurn()
+	// Level 0 as a new player meets it: the story tapped through, Shamus's greeting and the moves, up to the chain he shows.
+	void TutorialUpToTheChain()
 	{
+		Random.InitState(0);
+		TELROZOModalBackground.popups_active = 0;
 		Battle(0, "wait 14", "call DialogueBubble(Clone) Speak", "wait 2", "call DialogueBubble(Clone) Speak", "wait 2", "call DialogueBubble(Clone) Speak", "wait 3");
+		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2", "call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2");
+	}
+
+	[Fact]
+	public void TheTutorialChainIsDrawnOnTheTilesShamusShows()
+	{
+		TutorialUpToTheChain();
 		TELROZOShamusDialogue shamus = Find<TELROZOShamusDialogue>();
-		Assert.True(TELROZOShamusDialogue.tutorial_active);
-		Assert.Contains("Greetings, Rusty!", shamus.bubble.bubble_text.text);
-		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2");
-		Assert.Equal(51, shamus.CurrentLine.id);
-		Assert.True(shamus.arrow.gameObject.activeSelf);
-		Assert.Equal(GameObject.Find("MovesShield").transform.position + new Vector3(20, 20 - shamus.arrow_y_offset), shamus.arrow.position);
-		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2");
 		Assert.Equal(52, shamus.CurrentLine.id);
-		Assert.False(shamus.arrow.gameObject.activeSelf);
 		Assert.True(shamus.hand.gameObject.activeSelf);
-		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2");
+		Assert.False(shamus.full_screen_advance_obj.activeSelf);
+		Run("touch 0,0 1,1 2,2", "wait 1");
+		Assert.Equal(20, TELROZOLevel.RemainingMoves);
+		Run("touch 0,6 1,6 2,6", "wait 3");
+		Assert.Equal(19, TELROZOLevel.RemainingMoves);
+		Assert.Equal(53, shamus.CurrentLine.id);
 		Assert.False(shamus.hand.gameObject.activeSelf);
 		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 3");
 		Assert.Null(Find<TELROZOShamusDialogue>());
 		Assert.False(TELROZOShamusDialogue.tutorial_active);
+	}
+
+	[Fact]
+	public void ShamusComesBackTwoMovesLaterToPointAtTheEnemysCounter()
+	{
+		TutorialUpToTheChain();
+		Run("touch 0,6 1,6 2,6", "wait 3", "call ShamusGlobal(Clone) OnAdvanceClicked", "wait 3");
+		for (int move = 0; move < 2; move++)
+		{
+			for (int f = 0; f < 600 && !BattleTests.Ready; f++) Run("frames 1");
+			Run(BattleTests.Chain(3), "wait 3");
+		}
+		for (int f = 0; f < 600 && null == Find<TELROZOShamusDialogue>(); f++) Run("frames 1");
+		Run("wait 2");
+		TELROZOShamusDialogue shamus = Find<TELROZOShamusDialogue>();
+		Assert.Equal(55, shamus.CurrentLine.id);
+		Assert.Equal(GameObject.Find("Enemy1Bar").transform.position + new Vector3(-60, -shamus.arrow_y_offset), shamus.arrow.position);
+		Run("call ShamusGlobal(Clone) OnAdvanceClicked", "wait 2", "call ShamusGlobal(Clone) OnAdvanceClicked", "wait 3");
+		Assert.Null(Find<TELROZOShamusDialogue>());
+		Assert.DoesNotContain("Exception", Printed);
 	}
 
 	[Fact]
@@ -168,6 +194,22 @@ public class ScreenTests : GameTest
 		Assert.False(screen.video_rewards_object.activeSelf);
 		Run("call LevelVictory(Clone) OnCloseGameOverScreenClick", "wait 4");
 		Assert.Equal("_1_WorldMap", Scene);
+	}
+
+	[Fact]
+	public void SkippingTheVictoryCountShowsTheEndAndCreditsTheCoins()
+	{
+		Battle(0, "wait 1");
+		TELROZOLevel.currentScore = 6000;
+		TELROZOEvents.OnVictory();
+		Run("wait 4");
+		TELROZOLevelVictory screen = Find<TELROZOLevelVictory>();
+		Assert.True(screen.star_screen_skip_button.gameObject.activeSelf);
+		Run("call LevelVictory(Clone) SkipTheEntireThing", "wait 1");
+		Assert.Equal(1000 + 500, Inventory.Coins);
+		Assert.True(screen.continue_button.activeSelf);
+		Assert.DoesNotContain("Exception", Printed);
+		Assert.DoesNotContain("Invalid audio clip key", Printed);
 	}
 
 	[Fact]

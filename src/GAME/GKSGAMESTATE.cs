@@ -167,6 +167,7 @@ namespace GAME
             TELROZOEvents.Instance.onVictory -= OnVictory;
             TELROZOEvents.Instance.onShowLevelUp -= OnShowLevelUpScreen;
             TELROZOEvents.Instance.onFleeComplete -= OnFled;
+            TELROZOEvents.Instance.onScreenshotTaken -= OnScreenshotTaken;
 
             
         }

@@ -456,7 +456,7 @@ namespace GAME
             }
         }
 
-        private void OnScreenshotTaken(int screenshot_index)
+        protected void OnScreenshotTaken(int screenshot_index)
         {
             StartCoroutine(_OnScreenshotTaken(screenshot_index));
         }

@@ -101,7 +101,7 @@ public class UDEA : MonoBehaviour
 
 	public void OptionSelect(int choice)
 	{
-		if (!awaiting_choice)
+		if (!awaiting_choice || choice >= CurrentLine.Next.Length)
 			return;
 		DBTypes.DIALOGUE option = Line(CurrentLine.Next[choice]);
 		awaiting_choice = false;
