@@ -160,6 +160,7 @@ public static class Program
 			if (c is Image && null != ((Image)c).sprite) line += " sprite=" + ((Image)c).sprite.name;
 			if (c is Slider) line += " value=" + ((Slider)c).value;
 			if (c is Toggle) line += " on=" + ((Toggle)c).isOn;
+			if (c is Animator && null != ((Animator)c).state) line += " state=" + ((Animator)c).state;
 		}
 		Console.WriteLine(line);
 		foreach (Transform child in t)
