@@ -62,7 +62,7 @@ public static partial class Scenes
 		Add<GKSNTP>("GKSNTP");
 		Add<TELROZOCharacterPool>("CharacterPool");
 		AddAudio();
-		Add<TELROZOAudioLoader>("AudioLoader").audio = null;
+		Add<TELROZOAudioLoader>("AudioLoader");
 	}
 
 	// The audio manager with one TELROZOAudio per channel.

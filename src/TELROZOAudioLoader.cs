@@ -15,6 +15,7 @@ public class TELROZOAudioLoader : MonoBehaviour
 	public AudioSource[] audio;
 	public AudioClip[] clips;										// Array of music clips
 	Dictionary <string, int> audio_clip_index;
+	Dictionary <int, Coroutine> repeating = new Dictionary<int, Coroutine>();	// The repeat of each audio source
 
 	// ----------------------------------------- //
 	//
@@ -110,7 +111,7 @@ public class TELROZOAudioLoader : MonoBehaviour
 	
 	void Init()
 	{
-		if(audio == null)
+		if(audio == null || audio.Length == 0)
 		{
 			// create the audio sources
 			for(int n=0; n<audio_sources; n++)
@@ -208,7 +209,7 @@ public class TELROZOAudioLoader : MonoBehaviour
 			// repeat at a fixed rate
 			if(settings.RepeatRate > 0.0f)
 			{
-				StartCoroutine(PlayAgain(settings.RepeatRate, audio_source));
+				repeating[audio_source] = StartCoroutine(PlayAgain(settings.RepeatRate, audio_source));
 			}
 			// play once and loop
 			else
@@ -245,9 +246,9 @@ public class TELROZOAudioLoader : MonoBehaviour
 	public void StopPlaying(int audio_source = 0)
 	{
 		// Stop the current track
-		if(IsInvoking())
+		if(repeating.ContainsKey(audio_source))
 		{
-			CancelInvoke();
+			StopCoroutine(repeating[audio_source]);
 		}
 		
 		if(audio[audio_source].isPlaying)

@@ -116,7 +116,7 @@ public class TELROZOAudioManager : MonoBehaviour
 			if(ga.channel == source)
 			{
 				ga.PlayClipImmediately(clip, volume, repeat_performance);
-                SetVolume(source, volume);
+                if(volume >= 0) SetVolume(source, volume);
 			}
 		}
 	}

@@ -247,6 +247,7 @@ public class TELROZOSettingsWindow : MonoBehaviour, IBackButton
 
     IEnumerator JustShowtheVideo()
     {       
+        float listener_volume = AudioListener.volume;
         float cur_volume = TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Ambient);
         while(cur_volume > 0)
         {
@@ -269,7 +270,7 @@ public class TELROZOSettingsWindow : MonoBehaviour, IBackButton
             fader.FadeIn();
         }
         
-        float target_volume = TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Ambient);
+        float target_volume = listener_volume;
         cur_volume = 0;
 
         while(cur_volume < target_volume)

@@ -71,6 +71,14 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void TheIntroMovieFromTheSettingsGivesTheSoundItsVolumeBack()
+	{
+		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call music_vol set_value 0.5", "call Options(Clone) ShowIntroMovie", "wait 5");
+		Assert.Contains("Intro_Small.mp4", Handheld.moviesPlayed);
+		Assert.Equal(1f, AudioListener.volume);
+	}
+
+	[Fact]
 	public void ChoosingALanguageSavesItAndReturnsToTheMenu()
 	{
 		Map("call _0_MenuScene LoadOptionsPanel", "frames 2", "call Options(Clone) LoadLanguageSelectScene", "wait 2");

@@ -49,12 +49,28 @@ public class ServiceTests : GameTest
 		AudioClip clip = Resources.Load<AudioClip>("Audio/FX/Fanfare-02b");
 		TELROZOAudioManager.PlayAudio(eTELROZOAudioChannels.Explosions, clip, Inventory.SFXVolume);
 		Assert.Equal(0.4f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Explosions), 3);
+		TELROZOAudioManager.PlayAudio(eTELROZOAudioChannels.Explosions, clip);
+		Assert.Equal(0.4f, TELROZOAudioManager.GetVolume(eTELROZOAudioChannels.Explosions), 3);
 		TELROZOAudioManager.StopAudio(eTELROZOAudioChannels.Explosions);
 		Assert.DoesNotContain(GameObject.Find("AudioManager").GetComponents<TELROZOAudio>(), a => a.source.isPlaying);
 
 		TELROZOAudioLoader.Instance.Play("NO_SUCH_SOUND", 1);
 		Assert.Contains("Audio clip was not found in the project:NO_SUCH_SOUND", Printed);
 		Assert.Null(TELROZOAudioLoader.Instance.audio[1].clip);
+	}
+
+	[Fact]
+	public void ARepeatingSoundStopsWhenItsSourcePlaysAnother()
+	{
+		Start(Scenes.Boot, "wait 1");
+		AudioSource source = TELROZOAudioLoader.Instance.audio[0];
+		TELROZOAudioLoader.Instance.Play("COIN", 0);
+		Run("wait 1");
+		Assert.Equal("coin_counter", source.oneShot.name);
+		TELROZOAudioLoader.Instance.Play("PAUSE", 0);
+		source.oneShot = null;
+		Run("wait 1");
+		Assert.Null(source.oneShot);
 	}
 
 	[Fact]
