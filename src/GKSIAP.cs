@@ -86,6 +86,7 @@ public class GKSIAP : MonoBehaviour, IBackButton
     {
         TELROZOEvents.Instance.onItemPurchaseFailed -= OnItemPurchaseFailed;
         TELROZOEvents.Instance.onItemPurchaseSuccess -= OnItemPurchaseSuccess;
+        UnregisterBackButton();
     }
 
 

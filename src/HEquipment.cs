@@ -191,7 +191,6 @@ public class HEquipment : MonoBehaviour, IBackButton
 			if (att_upd < att) {
 				stat_att.outlineColor = outline_down;
 				stat_att.color = downgraded_color;
-				sign_att = "-";
 			} else if (att_upd > att) {
 				stat_att.outlineColor = outline_up;
 				stat_att.color = upgraded_color;

@@ -305,7 +305,7 @@ public class Inventory {
     }
     
     public static void SetPowerupStock(string name, int value) {
-		if (value == 0) {
+		if (value == 0 && PowerupSlotNumber (name) >= 0) {
 			ClearPowerupSlot (name);
 		} else {
 			Inventory.Stock.Seti (name, value);

@@ -11,7 +11,7 @@ public class PauseButton : MonoBehaviour
 
 	void OnApplicationPause(bool pause)
 	{
-		OnPause();
+		if (pause) OnPause();
 	}
 
 	public void OnPause()

@@ -87,6 +87,8 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
             _instance.show_timer = timer;
             _instance.gameObject.SetActive(true);
             _instance.force_item = -1;
+            _instance.force_gift_type = eMysterygifts.None;
+            _instance.stat_upgrades = 1;
             if (data != null)
             {
                 _instance.ForceItem(data);
@@ -513,7 +515,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
 
     private void AwardCoins()
     {
-        string luckMessage =  DB.COPY["item_unlocked_luck_" + UnityEngine.Random.Range(1, luckMessageCounter).ToString()].copy;
+        string luckMessage =  DB.COPY["item_unlocked_luck_" + UnityEngine.Random.Range(1, luckMessageCounter + 1).ToString()].copy;
         Inventory.GetVirtualCurrency(this.bonus_item);
         item_text.characterSpacing = DTranslation.characterSpacing;
         item_text.text = luckMessage + "\n" + string.Format(DB.COPY.item_unlocked_receivecoins.copy, this.bonus_item);
@@ -526,7 +528,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
 
     private void AwardAStat()
     {
-        string luckMessage = DB.COPY["item_unlocked_luck_" + UnityEngine.Random.Range(1, luckMessageCounter).ToString()].copy;
+        string luckMessage = DB.COPY["item_unlocked_luck_" + UnityEngine.Random.Range(1, luckMessageCounter + 1).ToString()].copy;
         this.health_object.SetActive(false);
         this.attack_object.SetActive(false);
         this.defense_object.SetActive(false);
@@ -617,7 +619,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
         }
 
         number = -1;
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 10 && availables.Count > 0; i++)
         {
             number = UnityEngine.Random.Range(0, availables.Count);
             if (Inventory.Weapons.String(availables[number].ID) != string.Empty)

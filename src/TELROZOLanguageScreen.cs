@@ -33,7 +33,7 @@ public class TELROZOLanguageScreen : MonoBehaviour, IBackButton
 
 	IEnumerator load() {
 		Debug.LogWarning ("ASYNC LOAD STARTED - DO NOT EXIT PLAY MODE UNTIL SCENE LOADS... UNITY WILL CRASH");
-		async = SceneManager.LoadSceneAsync(eTELROZOLevelNames._1_WorldMap.ToString());	
+		async = SceneManager.LoadSceneAsync(level_to_load.ToString());	
 		async.allowSceneActivation = false;
 		while (!async.isDone && async.progress < 0.9f) {
 			Debug.Log (async.progress);

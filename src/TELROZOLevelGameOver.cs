@@ -268,6 +268,8 @@ public class TELROZOLevelGameOver : MonoBehaviour, IBackButton, ISuperSonicAdHan
     {
         OnAdCleanup();
         video_ad_success = false;
+        TELROZOLevel.video_revive_used = false;
+        HalfPowerObject.SetActive(HalfPowerAvailable);
         Debug.LogError("Ad is set to available but didn't play. Most likely the user turned off his internet");
     }
     public void OnAdCleanup()

@@ -172,6 +172,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 	}
 
     private void OnDestroy() {
+        ISN_ReplayKit.ActionShareDialogFinished -= HandleActionShareDialogFinished;
         BackButtonScanner.current_focus = eBackButtonFocus.NONE;
         TELROZOAudioLoader.Instance.StopPlaying(0);
         TELROZOAudioLoader.Instance.StopPlaying(1);
@@ -334,7 +335,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
         if (star_count > Inventory.LevelStars(TELROZOLevel.CurrentLevelInfo.ID))
             Inventory.SetLevelStars(TELROZOLevel.CurrentLevelInfo.ID, star_count);
 
-        best_score = cur_points;
+        best_score = Mathf.Max(best_score, cur_points);
 
 
         // Set the final score
@@ -387,6 +388,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 
             TELROZOLevel.remainingMoves = 0;
             gold_bonus += remaining_moves_bonus;
+            Inventory.Coins += remaining_moves_bonus;
 
             TELROZOAudioLoader.Instance.StopPlaying(0);
         }

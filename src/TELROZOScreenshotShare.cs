@@ -96,19 +96,19 @@ public class TELROZOScreenshotShare : MonoBehaviour
 
     public void PostScreenshot()
     {
-        IOSSocialManager.instance.ShareMedia(message, to_share.sprite.texture);
+        IOSSocialManager.instance.ShareMedia(message, null == to_share.sprite ? null : to_share.sprite.texture);
 	
     }
 
     public void PostTwitterScreenshot()
     {
-        IOSSocialManager.instance.TwitterPost(message, null, to_share.sprite.texture);
+        IOSSocialManager.instance.TwitterPost(message, null, null == to_share.sprite ? null : to_share.sprite.texture);
 	
     }
 
     public void PostFBScreenshot()
     {
-        IOSSocialManager.instance.FacebookPost(message, null, to_share.sprite.texture);
+        IOSSocialManager.instance.FacebookPost(message, null, null == to_share.sprite ? null : to_share.sprite.texture);
 	
     }
 

@@ -234,6 +234,20 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void AWeaponGiftWithNoWeaponForTheHerosLevelGivesCoins()
+	{
+		Map();
+		Inventory.Level = 0;
+		int coins = Inventory.Coins;
+		cmlData gift = new cmlData(0);
+		gift.Set("reward", "weapon");
+		gift.Set("qty", "0");
+		PopupMysteryGiftReceive.SpawnInstance(gift, false);
+		Run("wait 1", "call MysteryGiftReceive(Clone) OnCloseClicked", "wait 1");
+		Assert.Equal(coins + PopupMysteryGiftReceive.GetCoins(), Inventory.Coins);
+	}
+
+	[Fact]
 	public void AReminderIsScheduledOnQuitAfterAGift()
 	{
 		Inventory.NotificationPrompt = 1;

@@ -185,15 +185,24 @@ public class ScreenTests : GameTest
 		Assert.Equal(1, Inventory.StagesUnlocked);
 		Assert.Equal(2, Inventory.LevelStars(0));
 		Assert.Equal(6000, Inventory.LevelScore(0));
-		Assert.Equal(1000 + 500, Inventory.Coins);
+		Assert.Equal(1000 + TELROZOLevelVictory.gold_bonus, Inventory.Coins);
 		TELROZOLevelVictory screen = Find<TELROZOLevelVictory>();
 		Assert.True(screen.video_rewards_object.activeSelf);
 		Run("call LevelVictory(Clone) WatchVideo", "wait 3");
-		Assert.Equal(1000 + 500 + TELROZOLevelVictory.gold_bonus, Inventory.Coins);
+		Assert.Equal(1000 + 2 * TELROZOLevelVictory.gold_bonus, Inventory.Coins);
 		Assert.Equal(1, Inventory.Doubler);
 		Assert.False(screen.video_rewards_object.activeSelf);
 		Run("call LevelVictory(Clone) OnCloseGameOverScreenClick", "wait 4");
 		Assert.Equal("_1_WorldMap", Scene);
+	}
+
+	[Fact]
+	public void VictoryWithMovesLeftGivesTheirBonusWithTheLevelsCoins()
+	{
+		Battle(0, "wait 1");
+		Win(6000, 0);
+		Assert.Equal(500 + DB.LEVEL_DATA[0].Moves * 1000, TELROZOLevelVictory.gold_bonus);
+		Assert.Equal(1000 + TELROZOLevelVictory.gold_bonus, Inventory.Coins);
 	}
 
 	[Fact]
@@ -247,7 +256,7 @@ public class ScreenTests : GameTest
 		Assert.Equal(3, Inventory.LevelStars(0));
 		Assert.Equal(20000, Inventory.LevelScore(0));
 		Assert.Equal(500, Inventory.LevelXP(0));
-		Assert.Equal(1000 + 100, Inventory.Coins);
+		Assert.Equal(1000 + 100 + DB.LEVEL_DATA[0].Moves * 1000, Inventory.Coins);
 	}
 
 	[Fact]
