@@ -46,7 +46,7 @@ public class TELROZODialogueBubble : UDEA
 		bubble.DetermineWho (WhoIsSpeaking);
 		if (DTranslation.language == DTranslation.eLanguage.en)
 		{
-			if (CurrentLine.BubbleSize != new float[2])
+			if (CurrentLine.BubbleSize [0] != 0f || CurrentLine.BubbleSize [1] != 0f)
 			{
 				bubble.bubble_size_override = new Vector2 (CurrentLine.BubbleSize [0], CurrentLine.BubbleSize [1]);
 				return;
@@ -183,6 +183,7 @@ public class TELROZODialogueBubble : UDEA
 
 	void DepleteEnergy ()
 	{
+		bubble.onOpened -= new System.Action (DepleteEnergy);
 		foreach (TELROZOCharacterEnemy enemy in TELROZOLevel.currentWaveEnemies)
 		{
 			if (null != enemy && !enemy.isDead && enemy.enemyType.ID == WhoIsSpeaking)
@@ -206,8 +207,8 @@ public class TELROZODialogueBubble : UDEA
 		if (data.defined.ContainsKey ("position"))
 			position = data.String ("position");
 		string[] parts = position.Split (new char[]{ '_' });
-		float xpos = float.Parse (parts [0]);
-		float ypos = float.Parse (parts [1]);
+		float xpos = float.Parse (parts [0], System.Globalization.CultureInfo.InvariantCulture);
+		float ypos = float.Parse (parts [1], System.Globalization.CultureInfo.InvariantCulture);
 		bool show = data.Bool ("show");
 		Vector3 target_pos = new Vector3 (xpos, ypos);
 		float delay = data.Float ("delay");

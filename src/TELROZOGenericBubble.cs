@@ -62,13 +62,13 @@ public class TELROZOGenericBubble : MonoBehaviour
 	{
 		if (teletyping)
 		{
-			text_showing_for += Time.deltaTime * (characters_per_second * 60);
-			current_character_count = (int)(text_showing_for / characters_per_second);
+			text_showing_for += Time.deltaTime;
+			current_character_count = (int)(text_showing_for * characters_per_second);
 			if (current_character_count > last_character_count)
 			{
 				bubble_text.maxVisibleCharacters = current_character_count;
 				bubble_text.ForceMeshUpdate (); 
-				if (bubble_text.maxVisibleCharacters > bubble_text.text.Length)
+				if (bubble_text.maxVisibleCharacters > bubble_text.textInfo.characterCount)
 				{
 					teletyping = false;
 					if (onVisibleTextShown != null)

@@ -39,6 +39,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
     public float slide_speed;
 
     private Transform PointerToMovingTarget;
+    private Coroutine pointer_coroutine;
 
     //to allow the arrow to be on top of the hugepictures
     public GameObject top_blocker;
@@ -142,6 +143,8 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
         }
         TELROZOEvents.Instance.onChainReactionStart -= OnChainReactionStart;
         TELROZOEvents.Instance.onHeroAttackCompleted -= OnHeroAttackCompleted;
+        TELROZOEvents.Instance.onTileDestructionStarts -= ShowNextTurn;
+        OnAdCleanup();
     }
 
     private void SpeakNext()
@@ -303,6 +306,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
         if(null != PointerToMovingTarget)
         {
             PointerToMovingTarget = null;
+            StopCoroutine(pointer_coroutine);
         }
     }
     void StartShowingText()
@@ -477,8 +481,8 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
             posarray = data.String("position");
         }
         string[] posnums = posarray.Split('_');
-        float pos_x = float.Parse(posnums[0]);
-        float pos_y = float.Parse(posnums[1]);
+        float pos_x = float.Parse(posnums[0], System.Globalization.CultureInfo.InvariantCulture);
+        float pos_y = float.Parse(posnums[1], System.Globalization.CultureInfo.InvariantCulture);
         bool show = data.Bool("show");
         Vector3 vec = new Vector3(pos_x, pos_y);
         float delay = data.Float("delay");
@@ -550,7 +554,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
 
     public void HideContinueButton(MBS.cmlData data)
     {
-        HPowerup._instance.continue_button_obj.SetActive(data.Bool("hide"));
+        HPowerup._instance.continue_button_obj.SetActive(!data.Bool("hide"));
     }
 
     public void HideArrow()
@@ -618,7 +622,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
                             position = arrow_point.transform.position - new Vector3(60, 0);
                             full_screen_advance_obj.SetActive(true);
                             PointerToMovingTarget = arrow_point.transform;
-                            StartCoroutine(PointArrowAtMovingTarget(arrow_point.transform, new Vector3(-60, -arrow_y_offset)));
+                            pointer_coroutine = StartCoroutine(PointArrowAtMovingTarget(arrow_point.transform, new Vector3(-60, -arrow_y_offset)));
                             return;
                         }
                         break;
@@ -630,7 +634,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
                             position = arrow_point.transform.position + new Vector3(100, 0);
                             full_screen_advance_obj.SetActive(true);
                             PointerToMovingTarget = arrow_point.transform;
-                            StartCoroutine(PointArrowAtMovingTarget(arrow_point.transform, new Vector3(100, -arrow_y_offset)));
+                            pointer_coroutine = StartCoroutine(PointArrowAtMovingTarget(arrow_point.transform, new Vector3(100, -arrow_y_offset)));
                             return;
                         }
                         break;
@@ -756,7 +760,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
                 }
                 slide_speed = 2;
                 HideOrShow(hand, true);
-                StartCoroutine(SlideHand(slide_speed));
+                StartCoroutine("SlideHand", slide_speed);
             }
         }
         full_screen_advance_obj.SetActive(false);
@@ -927,7 +931,7 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
         OnAdCleanup();
         Debug.LogError("Ad is set to available but didn't play. Most likely the user turned off his internet");
         int speak = videoReward.Int("error");
-        Speak(speak);
+        Speak(speak == 0 ? -100 : speak);
     }
 
     public void OnAdCleanup()

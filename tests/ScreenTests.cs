@@ -122,6 +122,19 @@ public class ScreenTests : GameTest
 		Assert.DoesNotContain("Exception", Printed);
 	}
 
+	// A Shamus line's HideContinueButton hook: hide=true hides the magic shop's continue button, hide=false shows it.
+	[Fact]
+	public void ShamusHidesTheContinueButtonWhenHisLineSaysHideAndShowsItOtherwise()
+	{
+		Battle(0, "wait 14", "call DialogueBubble(Clone) Speak", "wait 2", "call DialogueBubble(Clone) Speak", "wait 2", "call DialogueBubble(Clone) Speak", "wait 3");
+		TELROZOShamusDialogue shamus = Find<TELROZOShamusDialogue>();
+		GameObject button = HPowerup._instance.continue_button_obj;
+		shamus.SendMessage("HideContinueButton", new MBS.CML("<HideContinueButton>\nhide=true")[0]);
+		Assert.False(button.activeSelf);
+		shamus.SendMessage("HideContinueButton", new MBS.CML("<HideContinueButton>\nhide=false")[0]);
+		Assert.True(button.activeSelf);
+	}
+
 	[Fact]
 	public void GameOverRevivesForCoinsAtTheNextCostAndOnceByVideo()
 	{
