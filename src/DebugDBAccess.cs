@@ -57,6 +57,9 @@ public class DebugDBAccess : MonoBehaviour
         yield return w;
         CML response = new CML(string.Empty);
         response.ParseFile(w.text);
+        if (response.Count == 0)
+            response.AddNode("response", "success=false; message=" + w.error);
+        w.Dispose();
 
 
         FetchedResults(response);

@@ -41,12 +41,12 @@ public class StoreDebugInfo : MonoBehaviour
         string username = USERNAME + "-Level-" + Inventory.StagesUnlocked.ToString("000");
         string Inv = Encoder.Base64Encode(Inventory.inventory.ToString(true));
 
-        string URL = DB.GAMEDATA[0].DebugURL + "?" + server_params + "&uname=" + username + "&data=" + data + "&token=" + token + "&device=" + device_type + "&os=" + system_version;
+        string URL = DB.GAMEDATA[0].DebugURL + "?" + server_params + "&uname=" + Uri.EscapeDataString(username) + "&data=" + data + "&token=" + token + "&device=" + device_type + "&os=" + system_version;
 
         WWWForm f = new WWWForm();
         f.AddField("inv", Inv);
 
-        WWW w = new WWW(URL, f);
+        using WWW w = new WWW(URL, f);
 
         yield return w;
 
@@ -59,18 +59,19 @@ public class StoreDebugInfo : MonoBehaviour
         Debug.Log(w.text);
 
         //check if test is down for maintenance
+        string reply = w.text;
         int error_index = w.text.IndexOf("<br />");
         if (error_index >= 0)
         {
             string error_content = w.text.Substring(error_index);
-            string discard = w.text.Remove(error_index);
+            reply = w.text.Remove(error_index);
             Debug.Log(error_content);
         }
 
         if (response != null)
         {
             CML server_response = new CML(string.Empty);
-            server_response.ParseFile(w.text);
+            server_response.ParseFile(reply);
             response(server_response);
         }
     }

@@ -56,7 +56,7 @@ public static class TELROZOExtensionFunctions
 	
 	public static void SetY(this Transform source, float y)
 	{
-		Vector2 newPos = source.position;	
+		Vector3 newPos = source.position;	
 		newPos.y = y;
 		source.position = newPos;
 	}
@@ -85,7 +85,7 @@ public static class TELROZOExtensionFunctions
 	
 	public static void SetAnchoredLocation(this Transform source, float x, float y)
 	{
-		Vector2 newPos = source.position;
+		Vector3 newPos = source.position;
 		newPos.x = x;
 		newPos.y = y;
 		source.position = newPos;
@@ -121,9 +121,9 @@ public static class TELROZOExtensionFunctions
 			result = result.Remove (result.Length - 3);
 			return result + "K";
 		}
-		for (int n = result.Length - 3; n > 3; n -= 3) 
+		for (int n = result.Length - 3; n > 0; n -= 3) 
 		{
-			result.Insert (n, ",");
+			result = result.Insert (n, ",");
 		}
 		return result;
 	}

@@ -185,26 +185,22 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 			// otherwise the tile steps forward and wraps after the last entry.
 			if (tile.tile_type.TileType != DBTypes.TILES.eTileType.SPECIAL) {
 				index = 0;
-				tile.tile_type.TileType = DBTypes.TILES.eTileType.SPECIAL;
 			} else {
 				index++;
 				if (index >= special_tiles.Length)
 					index = 0;
 			}
-			tile.tile_type.TileType = DBTypes.TILES.eTileType.SPECIAL;
 			tile.tile_type = special_tiles [index];
 			tile.SelectTile (special_tiles [index]);
 		} else if (keyState == KeyState.C) {
 			// C cycles the collectable list the same way, starting at NUKE.
-			if (tile.tile_type.TileType != DBTypes.TILES.eTileType.COLLECTABLE) {
+			if (Array.IndexOf (collectable_tiles, t) < 0) {
 				index = 0;
-				tile.tile_type.TileType = DBTypes.TILES.eTileType.COLLECTABLE;
 			} else {
 				index++;
 				if (index >= collectable_tiles.Length)
 					index = 0;
 			}
-			tile.tile_type.TileType = DBTypes.TILES.eTileType.COLLECTABLE;
 			tile.tile_type = collectable_tiles [index];
 			tile.SelectTile (collectable_tiles [index]);
 		} else if (keyState == KeyState.Z) {
@@ -311,7 +307,7 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 					buffer += "ROW_BLAST" + "\t" + "0" + "\t";
 				}
 				if (tile.tile_type == DB.TILES.COL_BLAST) {
-					buffer += "ROW_BLAST" + "\t" + "0" + "\t";
+					buffer += "COL_BLAST" + "\t" + "0" + "\t";
 				}
 				if (tile.tile_type == DB.TILES.GEM) {
 					buffer += "GEM" + "\t" + "0" + "\t";
@@ -516,7 +512,7 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 	/// </summary>
 	public static TELROZOTileEditor SetTileAt(int row, int col, DBTypes.TILES tileType) {
 		if (row >= 0 && row < rows && col >= 0 && col < cols) {
-			TELROZOTileEditor tile = GetTileAt (row, col);
+			TELROZOTileEditor tile = GetTileAt (col, row);
 			tile.tile_type = tileType;
 			return tile;
 		} else {

@@ -37,7 +37,7 @@ public class MPosition : IDisposable
 	public override bool Equals(object obj)
 	{
 		MPosition other = obj as MPosition;
-		return col == other.col && row == other.row;
+		return null != (object)other && col == other.col && row == other.row;
 	}
 
 	public override int GetHashCode()
@@ -74,11 +74,15 @@ public class MPosition : IDisposable
 
 	public static bool operator ==(MPosition v1, MPosition v2)
 	{
+		if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null))
+			return ReferenceEquals(v1, v2);
 		return v1.col == v2.col && v1.row == v2.row;
 	}
 
 	public static bool operator !=(MPosition v1, MPosition v2)
 	{
+		if (ReferenceEquals(v1, null) || ReferenceEquals(v2, null))
+			return !ReferenceEquals(v1, v2);
 		return v1.col != v2.col || !(v1.row == v2.row);
 	}
 }

@@ -73,6 +73,22 @@ public class DevTests : GameTest, IClassFixture<DebugServerFixture>
 		Assert.Equal(DB.LEVEL_DATA.Length - 1, Get<Slider>("stages_slider").value);
 	}
 
+	[Fact]
+	public void AFetchWithTheServerDownShowsTheErrorAndLeavesTheFetchButtonsOn()
+	{
+		DebugServer.Program.Stop();
+		try
+		{
+			Start("InGameDBFetching", "frames 2", "call did_input set_text 1", "call DebugDBAccess ValidateDID", "click fetch_button", "frames 2");
+			Assert.StartsWith("fetchresults -> Error:", Status);
+			Assert.True(Get<Button>("fetch_button").interactable);
+		}
+		finally
+		{
+			DebugServer.Program.Start("8085");
+		}
+	}
+
 	static string[][] Clipboard() => UniPasteBoard.GetClipBoardString().TrimEnd('\n').Split('\n').Select(l => l.Split('\t')).ToArray();
 
 	[Fact]
@@ -111,6 +127,24 @@ public class DevTests : GameTest, IClassFixture<DebugServerFixture>
 		for (int r = 0; r < 7; r++)
 			for (int c = 0; c < 7; c++)
 				Assert.Equal(tiles[(c * 7 + r) * 2], rows[r][c * 2]);
+	}
+
+	[Fact]
+	public void ControlAndCClicksCycleSpecialAndCollectableTilesOfTheClickedCellOnly()
+	{
+		Start("TileEditor", "frames 1");
+		DBTypes.TILES first = TELROZOTileEditorManager.grid[0, 0].tile_type, second = TELROZOTileEditorManager.grid[1, 0].tile_type;
+		string[] seen = new string[6];
+		for (int i = 0; i < 3; i++)
+		{
+			Run("key LeftControl", "call Tile_0_0 OnMouseDown", "key C", "call Tile_1_0 OnMouseDown", "call TileEditor Export");
+			seen[i] = Clipboard()[0][0];
+			seen[i + 3] = Clipboard()[0][2];
+		}
+		Assert.Equal(new[] { "AREA_BLAST", "ROW_BLAST", "COL_BLAST", "NUKE", "GEM", "MEAT" }, seen);
+		Assert.Equal(DBTypes.TILES.eTileType.NORMAL, first.TileType);
+		Assert.Equal(DBTypes.TILES.eTileType.NORMAL, second.TileType);
+		Assert.Equal(DBTypes.TILES.eTileType.TIMED, DB.TILES.NUKE.TileType);
 	}
 
 	static string rows0(string[][] rows) => rows[0][0] + " " + rows[0][1];
