@@ -336,7 +336,6 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
                 this.transform.SetParent(GameObject.Find("GAFDead").transform);
                 this.transform.SetAsLastSibling();
                 ZDepth = TELROZOCharacterBase.z_depth + 500;
-                TELROZOEvents.OnEnemyKilled(this);
                 break;
             case eAnimationState.Walk:
                 this.transform.SetAsLastSibling();

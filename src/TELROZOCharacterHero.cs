@@ -493,7 +493,7 @@ public class TELROZOCharacterHero : MonoBehaviour
         {
             m_canRunToNextWave = false;
             Inventory.Deaths++;
-            TELROZOAchievements.DeathByEnemy(enemyToHit.enemyType);
+            TELROZOAchievements.DeathByEnemy(null == enemyToHit ? null : enemyToHit.enemyType);
             ChangeState(eAnimationState.Die);
 
             if (char_base.enemy_die_audio != null && char_base.enemy_die_audio.Length > 0)
@@ -768,6 +768,10 @@ public class TELROZOCharacterHero : MonoBehaviour
         ManagePowerupBoostValues(TELROZOExtensionFunctions.TileEnum(current_tile_type_index));
         enemyToHit = TELROZOLevel.currentlyTargetedEnemy;
         damageToDealEnemy -= enemyToHit.Defense;
+        if (damageToDealEnemy < 0)
+        {
+            damageToDealEnemy = 0;
+        }
         if (null != HEquipment.equipped_weapon && HEquipment.equipped_weapon.enemyID != "NONE" && HEquipment.equipped_weapon.enemyID == TELROZOLevel.currentlyTargetedEnemy.enemyType.ID && current_tile_type_index < 4)
         {
             damageToDealEnemy = (int)(damageToDealEnemy * HEquipment.equipped_weapon.bonus);

@@ -78,7 +78,7 @@ public class TELROZOCharacterPool : MonoBehaviour
 		ret.transform.parent = parent;
 
 		if(starting_scale < 1.0f)
-			ret.Scale(1.0f, 2.0f, true);
+			ret.StartCoroutine(ret.Scale(1.0f, 2.0f, true));
 
 		return ret;
 	}
@@ -87,7 +87,7 @@ public class TELROZOCharacterPool : MonoBehaviour
 	{
 		if(scale_down)
 		{
-			StartCoroutine(ReturnAfterScale(which));
+			which.GetComponent<TELROZOCharacterBase>().StartCoroutine(ReturnAfterScale(which));
 		}
 		else
 		{

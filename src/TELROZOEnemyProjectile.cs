@@ -107,6 +107,7 @@ public class TELROZOEnemyProjectile : MonoBehaviour
 
 		if(target_candidates.Count == 0)
 		{
+			enabled = false;
 			Destroy(gameObject);
 			return;
 		}

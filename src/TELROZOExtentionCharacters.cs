@@ -173,7 +173,7 @@ public static class TELROZOExtentionCharacters
 		{
 			for(int n=0; n<effects.Length; n++)
 			{
-				if(effects[n].powerup.TintColor != color)
+				if(!System.Linq.Enumerable.SequenceEqual(effects[n].powerup.TintColor, color))
 				{
 					return effects[n].powerup.TintColor;
 				}

@@ -72,6 +72,10 @@ public class TELROZOHintSystem : MonoBehaviour
         int clue_count = 0;
 
         _FetchAChain(ref clue_count, mainTile, ref positions);
+        if (0 == positions.Count)
+        {
+            this.all_positions.RemoveAt(0);
+        }
 
         for (int i = 0; i < positions.Count; i++)
         {

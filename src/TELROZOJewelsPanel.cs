@@ -335,11 +335,11 @@ public class TELROZOJewelsPanel : MonoBehaviour
 		return null;
 	}
 
-	public static TELROZOTile SetTileAt(int row, int col, DBTypes.TILES tileType)
+	public static TELROZOTile SetTileAt(int col, int row, DBTypes.TILES tileType)
 	{
 		if (row >= 0 && row < rows && col >= 0 && col < cols)
 		{
-			TELROZOTile tile = GetTileAt(row, col);
+			TELROZOTile tile = GetTileAt(col, row);
 
 			tile.tile_type = tileType;
 

@@ -886,7 +886,7 @@ public class TELROZOTile : MonoBehaviour
 		switch (infection_type)
 		{
 		case ENEMIES.eSpecialAttacks.STONE:
-			tile_bg.sprite = soft_rock_sprites[infectionLevel];
+			tile_bg.sprite = soft_rock_sprites[infectionLevel - 1];
 			break;
 		case ENEMIES.eSpecialAttacks.ICE:
 			tile_ice.gameObject.SetActive(infectionLevel > 0);

@@ -185,6 +185,47 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void ASingleTargetSpellCastAgainGoesToTheEnemyWithoutIt()
+	{
+		DB.POWERUPS.FREEZE.Unlock();
+		Inventory.SetPowerupStock("FREEZE", 2);
+		Inventory.SetPowerup(0, "FREEZE");
+		Inventory.UpdatePowerup("FREEZE");
+		Battle(4);
+		List<TELROZOCharacterEnemy> enemies = TELROZOLevel.currentWaveEnemies;
+		Run("call Slot0 UsePowerup", "wait 5");
+		Assert.True(enemies[0].IsInflictedWith(DB.POWERUPS.FREEZE));
+		Assert.False(enemies[1].IsInflictedWith(DB.POWERUPS.FREEZE));
+		Run("call Slot0 UsePowerup", "wait 5");
+		Assert.True(enemies[0].IsInflictedWith(DB.POWERUPS.FREEZE));
+		Assert.True(enemies[1].IsInflictedWith(DB.POWERUPS.FREEZE));
+	}
+
+	[Fact]
+	public void AKilledEnemyIsReportedOnce()
+	{
+		Battle(4);
+		List<TELROZOCharacterEnemy> killed = new List<TELROZOCharacterEnemy>();
+		TELROZOEvents.Instance.onEnemyKilled += e => killed.Add(e);
+		TELROZOCharacterEnemy target = Target;
+		target.currentHealth = 1;
+		Turn(Chain(3, Elements));
+		Assert.Equal(new[] { target }, killed);
+	}
+
+	[Fact]
+	public void ABombAmongGemsStillGoesOff()
+	{
+		Battle(4);
+		TELROZOJewelsPanel.SetTileAt(0, 0, DB.TILES.AREA_BLAST).Refresh();
+		foreach (var (c, r) in new[] { (1, 0), (0, 1), (1, 1) }) TELROZOJewelsPanel.SetTileAt(c, r, DB.TILES.GEM).Refresh();
+		Turn("touch 0,0");
+		Assert.Equal(29, TELROZOLevel.RemainingMoves);
+		Assert.Equal(BoardState.ACCEPT_INPUT, GKSBOARDSTATE.CurrentState);
+		Assert.NotEqual(DB.TILES.AREA_BLAST, At(0, 0).tile_type);
+	}
+
+	[Fact]
 	public void PauseStopsTheBoardAndContinueResumes()
 	{
 		Battle(4);

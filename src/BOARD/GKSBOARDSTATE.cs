@@ -143,7 +143,7 @@ namespace BOARD{
 			}
 			if(Input.touchCount == 0){
 				if(null != selected_items && 0 < selected_items.Count){
-					for(int i = 0; i < selected_items.Count; i++){
+					while(0 < selected_items.Count){
 						selected_items[0].Unselect();
 						selected_items.RemoveAt(0);
 					}
@@ -760,7 +760,7 @@ namespace BOARD{
 
 			yield return new WaitForEndOfFrame();
 
-			if(0 < _i){
+			if(0 < _i || !added_already){
 				StartTileDestruction();
 			}
 	

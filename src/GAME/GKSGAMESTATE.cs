@@ -1341,9 +1341,12 @@ namespace GAME
                                 if (current == null)
                                     current = current_enemy;
 
-                                //If not already inflicted, we are all done.
+                                //If not already inflicted, it is the one and we are all done.
                                 if (!TELROZOExtentionCharacters.IsInflictedWith(current_enemy, power_to_use))
+                                {
+                                    current = current_enemy;
                                     break;
+                                }
 
                                 //Otherwise, keep it as the candidate and go to next one in list.
                                 current = current_enemy;
