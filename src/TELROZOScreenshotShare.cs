@@ -21,6 +21,9 @@ public class TELROZOScreenshotShare : MonoBehaviour
 
 	string message;
 
+    // The screenshot's texture, none for a slot never captured
+    Texture2D SharedTexture { get { return null == to_share.sprite ? null : to_share.sprite.texture; } }
+
     public static TELROZOScreenshotShare SpawnInstance(Sprite s,string msg)
     {
         TELROZOScreenshotShare a = Instantiate(Resources.Load<TELROZOScreenshotShare>("Prefabs/ScreenShotsSharePrefab"));
@@ -96,19 +99,19 @@ public class TELROZOScreenshotShare : MonoBehaviour
 
     public void PostScreenshot()
     {
-        IOSSocialManager.instance.ShareMedia(message, null == to_share.sprite ? null : to_share.sprite.texture);
+        IOSSocialManager.instance.ShareMedia(message, SharedTexture);
 	
     }
 
     public void PostTwitterScreenshot()
     {
-        IOSSocialManager.instance.TwitterPost(message, null, null == to_share.sprite ? null : to_share.sprite.texture);
+        IOSSocialManager.instance.TwitterPost(message, null, SharedTexture);
 	
     }
 
     public void PostFBScreenshot()
     {
-        IOSSocialManager.instance.FacebookPost(message, null, null == to_share.sprite ? null : to_share.sprite.texture);
+        IOSSocialManager.instance.FacebookPost(message, null, SharedTexture);
 	
     }
 

@@ -164,13 +164,19 @@ public class BattleTests : GameTest
 		Assert.Equal(goal.achieved + "/5", goal.counter.text);
 	}
 
+	// Two of the spell in stock, in the first slot.
+	static void InFirstSlot(POWERUPS spell)
+	{
+		spell.Unlock();
+		Inventory.SetPowerupStock(spell.ID, 2);
+		Inventory.SetPowerup(0, spell.ID);
+		Inventory.UpdatePowerup(spell.ID);
+	}
+
 	[Fact]
 	public void APowerupFromASlotIsCastAndItsStockDrops()
 	{
-		DB.POWERUPS.FIREBALLSTORM.Unlock();
-		Inventory.SetPowerupStock("FIREBALLSTORM", 2);
-		Inventory.SetPowerup(0, "FIREBALLSTORM");
-		Inventory.UpdatePowerup("FIREBALLSTORM");
+		InFirstSlot(DB.POWERUPS.FIREBALLSTORM);
 		Battle(4);
 		GPBottomScroll slot = GPPowerupManager.scrolls[0];
 		Assert.Equal(DB.POWERUPS.FIREBALLSTORM, slot.powerup);
@@ -187,10 +193,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void ASingleTargetSpellCastAgainGoesToTheEnemyWithoutIt()
 	{
-		DB.POWERUPS.FREEZE.Unlock();
-		Inventory.SetPowerupStock("FREEZE", 2);
-		Inventory.SetPowerup(0, "FREEZE");
-		Inventory.UpdatePowerup("FREEZE");
+		InFirstSlot(DB.POWERUPS.FREEZE);
 		Battle(4);
 		List<TELROZOCharacterEnemy> enemies = TELROZOLevel.currentWaveEnemies;
 		Run("call Slot0 UsePowerup", "wait 5");

@@ -228,16 +228,23 @@ public class MapTests : GameTest
 		Assert.Equal(1, Inventory.NotificationPrompt);
 	}
 
+	// The popup with that reward forced, received and closed; the coins before it.
+	int ReceiveGift(string reward, string qty)
+	{
+		int coins = Inventory.Coins;
+		cmlData gift = new cmlData(0);
+		gift.Set("reward", reward);
+		gift.Set("qty", qty);
+		PopupMysteryGiftReceive.SpawnInstance(gift, false);
+		Run("wait 1", "call MysteryGiftReceive(Clone) OnCloseClicked", "wait 1");
+		return coins;
+	}
+
 	[Fact]
 	public void AForcedGiftCreditsItsCoins()
 	{
 		Map();
-		int coins = Inventory.Coins;
-		cmlData gift = new cmlData(0);
-		gift.Set("reward", "coins");
-		gift.Set("qty", "700");
-		PopupMysteryGiftReceive.SpawnInstance(gift, false);
-		Run("wait 1", "call MysteryGiftReceive(Clone) OnCloseClicked", "wait 1");
+		int coins = ReceiveGift("coins", "700");
 		Assert.Equal(coins + 700, Inventory.Coins);
 	}
 
@@ -246,12 +253,7 @@ public class MapTests : GameTest
 	{
 		Map();
 		Inventory.Level = 0;
-		int coins = Inventory.Coins;
-		cmlData gift = new cmlData(0);
-		gift.Set("reward", "weapon");
-		gift.Set("qty", "0");
-		PopupMysteryGiftReceive.SpawnInstance(gift, false);
-		Run("wait 1", "call MysteryGiftReceive(Clone) OnCloseClicked", "wait 1");
+		int coins = ReceiveGift("weapon", "0");
 		Assert.Equal(coins + PopupMysteryGiftReceive.GetCoins(), Inventory.Coins);
 	}
 
