@@ -313,8 +313,9 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
             TELROZOLevel.remainingMoves = 0;                //If we aren't using the FEATURES.UnlockableSystem.LEVEL_TURNS system, make sure all our moves are set to 0
             
 
-        // Calculate the remaining moves into points
+        // Calculate the remaining moves into points and coins
         int total_move_bonus = TELROZOLevel.remainingMoves * 1000;
+        gold_bonus += total_move_bonus;
 
         // Set our scores to what they're going to be including the moves remaining bonus
         cur_points = TELROZOLevel.currentScore;
@@ -389,6 +390,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
             TELROZOLevel.remainingMoves = 0;
             gold_bonus += remaining_moves_bonus;
             Inventory.Coins += remaining_moves_bonus;
+            if (coins_left == 0) loot_gold_text.text = string.Format("x {0}", gold_bonus);
 
             TELROZOAudioLoader.Instance.StopPlaying(0);
         }

@@ -216,6 +216,7 @@ public class ScreenTests : GameTest
 		Win(6000, 0);
 		Assert.Equal(500 + DB.LEVEL_DATA[0].Moves * 1000, TELROZOLevelVictory.gold_bonus);
 		Assert.Equal(1000 + TELROZOLevelVictory.gold_bonus, Inventory.Coins);
+		Assert.Equal("x " + TELROZOLevelVictory.gold_bonus, Find<TELROZOLevelVictory>().loot_gold_text.text);
 	}
 
 	[Fact]
@@ -227,8 +228,9 @@ public class ScreenTests : GameTest
 		Run("wait 4");
 		TELROZOLevelVictory screen = Find<TELROZOLevelVictory>();
 		Assert.True(screen.star_screen_skip_button.gameObject.activeSelf);
-		Run("call LevelVictory(Clone) SkipTheEntireThing", "wait 1");
-		Assert.Equal(1000 + 500, Inventory.Coins);
+		Run("call LevelVictory(Clone) SkipTheEntireThing", "wait 2");
+		Assert.Equal(1000 + 500 + DB.LEVEL_DATA[0].Moves * 1000, Inventory.Coins);
+		Assert.Equal("x " + TELROZOLevelVictory.gold_bonus, screen.loot_gold_text.text);
 		Assert.True(screen.continue_button.activeSelf);
 		Assert.DoesNotContain("Exception", Printed);
 		Assert.DoesNotContain("Invalid audio clip key", Printed);
