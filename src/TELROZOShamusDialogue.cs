@@ -505,8 +505,8 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
 
     public void EnableUpgrade()
     {
-        UIUpgradeRustyBlade rusty = UIUpgradeRustyBlade.SpawnInstance();
-        rusty.transform.SetParent(transform);
+        UIUpgradeRustyBlade upgrade = UIUpgradeRustyBlade.SpawnInstance();
+        upgrade.transform.SetParent(transform);
         hand.SetAsLastSibling();
         full_screen_advance_obj.GetComponentInChildren<Button>().interactable = false;
     }
@@ -532,11 +532,11 @@ public class TELROZOShamusDialogue : UDEA, ISuperSonicAdHander {
         {
             return;
         }
-        bool out_args = data.Bool("out");
+        bool fade_out = data.Bool("out");
 
         if (GAME.GKSGAMESTATEBASE.Instance.CurrentState != GAME.GameState.RUN_TO_WAVE)
         {
-            TELROZOEvents.OnEnableTiles(!out_args);
+            TELROZOEvents.OnEnableTiles(!fade_out);
         }
     }
 
