@@ -343,8 +343,8 @@ public class TELROZOGenericBubble : MonoBehaviour
 			TELROZOAudioManager.PlayAudio (eTELROZOAudioChannels.Hits, pop_sound, Inventory.SFXVolume);
 
 			yield return StartCoroutine (corChangeSize (bubble_target_size));
-			Vector2 text_size = bubble_img.sizeDelta;
-			if (text_size.x < 20)
+			Vector2 bubble_size = bubble_img.sizeDelta;
+			if (bubble_size.x < 20)
 				show_arrow = false;
 			
 			if (show_arrow)
@@ -458,8 +458,8 @@ public class TELROZOGenericBubble : MonoBehaviour
 	{
 		if (flip_x)
 		{
-			string aa = arrow_position.ToLower ().Trim ();
-			switch (aa)
+			string anchor = arrow_position.ToLower ().Trim ();
+			switch (anchor)
 			{
 			case "left":
 				arrow_position = "right";
