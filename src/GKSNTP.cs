@@ -13,8 +13,8 @@ public class GKSNTP : MonoBehaviour {
     public static GKSNTP Instance;
     public static bool checkForTimeOnResume = true;
 
-    public static global::System.Action onTimerValidated;
-    public static global::System.Action onPauseResumed;
+    public static Action onTimerValidated;
+    public static Action onPauseResumed;
     public bool scheduleNotificationOnExit;
     private DateTime timeAtAppFocus;
 
@@ -26,11 +26,11 @@ public class GKSNTP : MonoBehaviour {
         if (!Inventory.Notifications)
             return;
         // Uses Unity's bool conversion, which is false once the instance is missing or destroyed.
-        if ((bool)GKSNTP.Instance) {
+        if (GKSNTP.Instance) {
             // Seconds left on the timer; a negative value means the timer has already run out, and
             // nothing is scheduled.
             int timeRemainingOnTimer = (int)(Inventory.MysteryTimer - GKSNTP.Instance.CurrentTime);
-            UnityEngine.Debug.Log((object)("timeRemainingOnTimer " + timeRemainingOnTimer));
+            UnityEngine.Debug.Log("timeRemainingOnTimer " + timeRemainingOnTimer);
             if (timeRemainingOnTimer < 0)
                 return;
             // Existing reminders are cancelled first, so only one stays pending.
@@ -41,14 +41,14 @@ public class GKSNTP : MonoBehaviour {
             string message = DB.COPY.notify_message.copy;
             SA_Singleton<AndroidNotificationManager>.instance.ScheduleLocalNotification(DB.COPY.Bundle_3.copy, message, (int)time);
             this.scheduleNotificationOnExit = false;
-            UnityEngine.Debug.Log((object)("SetNotificationIOS " + message + " For Time " + UnbiasedTime.Instance.Now().ToLocalTime().ToLongTimeString() + " + " + time.ToString()));
+            UnityEngine.Debug.Log("SetNotificationIOS " + message + " For Time " + UnbiasedTime.Instance.Now().ToLocalTime().ToLongTimeString() + " + " + time.ToString());
         }
     }
 
     public void CancelAllNotifications() {
-        UnityEngine.Debug.LogWarning((object)"ALL NOTIFICATIONS CLEARED");
+        UnityEngine.Debug.LogWarning("ALL NOTIFICATIONS CLEARED");
         // Returns quietly when the Android notification manager singleton does not exist.
-        if (!(bool)SA_Singleton<AndroidNotificationManager>.instance)
+        if (!SA_Singleton<AndroidNotificationManager>.instance)
             return;
         SA_Singleton<AndroidNotificationManager>.instance.CancelAllLocalNotifications();
     }
@@ -58,7 +58,7 @@ public class GKSNTP : MonoBehaviour {
         using (List<ISN_LocalNotification>.Enumerator enumerator = notificationList.GetEnumerator()) {
             while (enumerator.MoveNext()) {
                 ISN_LocalNotification current = enumerator.Current;
-                UnityEngine.Debug.Log((object)(current.Date.ToString() + ": " + current.Message));
+                UnityEngine.Debug.Log(current.Date.ToString() + ": " + current.Message);
             }
         }
         return notificationList;
@@ -66,7 +66,7 @@ public class GKSNTP : MonoBehaviour {
 
     private void OnNotificationScheduleResult(ISN_Result res) {
         // Unsubscribes itself, so one subscription handles exactly one result.
-        IOSNotificationController.OnNotificationScheduleResult -= new Action<ISN_Result>(this.OnNotificationScheduleResult);
+        IOSNotificationController.OnNotificationScheduleResult -= this.OnNotificationScheduleResult;
         if (!res.IsSucceeded)
             return;
         this.scheduleNotificationOnExit = false;
@@ -82,21 +82,21 @@ public class GKSNTP : MonoBehaviour {
     private void Awake() {
         GKSNTP.Instance = this;
         // Survives scene loads, so the pause and quit handlers keep running.
-        UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)this);
+        UnityEngine.Object.DontDestroyOnLoad(this);
     }
 
     private void OnApplicationPause(bool paused) {
         // Acts only when the app goes into the background, not when it resumes.
         if (!paused)
             return;
-        UnityEngine.Debug.Log((object)("GKSNTP onPause Called " + paused.ToString() + " scheduleNotificationOnExit: " + (object)this.scheduleNotificationOnExit));
+        UnityEngine.Debug.Log("GKSNTP onPause Called " + paused.ToString() + " scheduleNotificationOnExit: " + this.scheduleNotificationOnExit);
         if (!this.scheduleNotificationOnExit)
             return;
         this.ScheduleNotifications();
     }
 
     private void OnApplicationQuit() {
-        UnityEngine.Debug.Log((object)("GKSNTP onQuit Called " + (object)this.scheduleNotificationOnExit));
+        UnityEngine.Debug.Log("GKSNTP onQuit Called " + this.scheduleNotificationOnExit);
         if (!this.scheduleNotificationOnExit)
             return;
         // The flag is cleared before scheduling, so it is off even when ScheduleNotifications
@@ -108,6 +108,6 @@ public class GKSNTP : MonoBehaviour {
     private string ConvertToTimer(long amount) {
         // Formats seconds as hours, minutes and seconds with no wrap on hours: 3725 gives 01:02:05
         // and 90000 gives 25:00:00.
-        return string.Format("{0:00}:{1:00}:{2:00}", (object)(amount / 3600L), (object)(amount / 60L % 60L), (object)(amount % 60L));
+        return string.Format("{0:00}:{1:00}:{2:00}", amount / 3600L, amount / 60L % 60L, amount % 60L);
     }
 }

@@ -19,7 +19,7 @@ public static class TELROZOExtensionFunctions
 
 	public static void Annihilate(this GameObject source)
 	{	
-		MeshFilter[] meshFilters = (MeshFilter[])source.GetComponentsInChildren<MeshFilter>(true);
+		MeshFilter[] meshFilters = source.GetComponentsInChildren<MeshFilter>(true);
 		for (int z = 0; z < meshFilters.Length; z++) 
 		{
 			Mesh m = meshFilters [z].mesh;        
@@ -67,7 +67,7 @@ public static class TELROZOExtensionFunctions
 	
 	public static void SetSortingLayer(this GameObject source, string layer_name, bool print_layer = false)
 	{
-		Renderer[] renderers = (Renderer[])source.GetComponentsInChildren<Renderer>(true);
+		Renderer[] renderers = source.GetComponentsInChildren<Renderer>(true);
 		if(renderers == null) return;
 		for (int z = 0; z < renderers.Length; z++) 
 		{
