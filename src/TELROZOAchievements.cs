@@ -100,7 +100,7 @@ public static class TELROZOAchievements
     {
         int count = System.Enum.GetValues( typeof( DBTypes.ACHIEVEMENTS.eID ) ).Length;
 
-        for ( DBTypes.ACHIEVEMENTS.eID id = DBTypes.ACHIEVEMENTS.eID.First_Blood; id < (DBTypes.ACHIEVEMENTS.eID)count; id=(DBTypes.ACHIEVEMENTS.eID)((int)id+1) )
+        for ( DBTypes.ACHIEVEMENTS.eID id = DBTypes.ACHIEVEMENTS.eID.First_Blood; id < (DBTypes.ACHIEVEMENTS.eID)count; id++ )
         {
             if ( !Inventory.HasAchievement( id ) )
             { 
@@ -149,19 +149,19 @@ public static class TELROZOAchievements
                     case DBTypes.ACHIEVEMENTS.eID.You_got_some_skills:
                     case DBTypes.ACHIEVEMENTS.eID.You_got_the_Mad_Skills:       
                     case DBTypes.ACHIEVEMENTS.eID.Legend:                       
-                    case DBTypes.ACHIEVEMENTS.eID.You_are_just_Showing_Off:     int count2 = 0;
+                    case DBTypes.ACHIEVEMENTS.eID.You_are_just_Showing_Off:     int threeStarLevels = 0;
                                                                                 MBS.cmlData stars = Inventory.Stars;
                                                                                 string[] levels = stars.Keys;
 
                                                                                 if ( levels.Length > 1 )
                                                                                     for ( int i = 1; i < levels.Length; i++ )
                                                                                         if ( stars.Int( levels[ i ] ) > 2 )
-                                                                                            count2++;
+                                                                                            threeStarLevels++;
 
-                                                                                if ( (count2 > 9 && id == DBTypes.ACHIEVEMENTS.eID.You_got_some_skills) ||
-                                                                                     (count2 > 19 && id == DBTypes.ACHIEVEMENTS.eID.You_got_the_Mad_Skills) ||
-                                                                                     (count2 > 49 && id == DBTypes.ACHIEVEMENTS.eID.Legend) ||
-                                                                                     (count2 > 99 && id == DBTypes.ACHIEVEMENTS.eID.You_are_just_Showing_Off) )
+                                                                                if ( (threeStarLevels > 9 && id == DBTypes.ACHIEVEMENTS.eID.You_got_some_skills) ||
+                                                                                     (threeStarLevels > 19 && id == DBTypes.ACHIEVEMENTS.eID.You_got_the_Mad_Skills) ||
+                                                                                     (threeStarLevels > 49 && id == DBTypes.ACHIEVEMENTS.eID.Legend) ||
+                                                                                     (threeStarLevels > 99 && id == DBTypes.ACHIEVEMENTS.eID.You_are_just_Showing_Off) )
                                                                                     Inventory.AwardAchievement( id );
                                                                                 break;
                             
@@ -211,10 +211,10 @@ public static class TELROZOAchievements
 
     public static void AwardStartOfLevelAchievements()
     {
-        if ( !Inventory.HasAchievement( DBTypes.ACHIEVEMENTS.eID.Yes_Comrade ) && Inventory.Language == 10 )
+        if ( !Inventory.HasAchievement( DBTypes.ACHIEVEMENTS.eID.Yes_Comrade ) && Inventory.Language == (int)DTranslation.eLanguage.ru )
             Inventory.AwardAchievement( DBTypes.ACHIEVEMENTS.eID.Yes_Comrade );  
             
-        if ( !Inventory.HasAchievement( DBTypes.ACHIEVEMENTS.eID.The_Conquistador ) && Inventory.Language == 1 )
+        if ( !Inventory.HasAchievement( DBTypes.ACHIEVEMENTS.eID.The_Conquistador ) && Inventory.Language == (int)DTranslation.eLanguage.es )
             Inventory.AwardAchievement( DBTypes.ACHIEVEMENTS.eID.The_Conquistador );
     }
 
