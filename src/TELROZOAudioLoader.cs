@@ -184,16 +184,16 @@ public class TELROZOAudioLoader : MonoBehaviour
 	//
 	// ----------------------------------------- //
 	
-	public void Play(string index, int audio_source = 0)
+	public void Play(string name, int audio_source = 0)
 	{
 		// Stop the track whenever we pick a new one
 		StopPlaying(audio_source);
-		audio[audio_source].clip = GetSelectedTrack(index);
+		audio[audio_source].clip = GetSelectedTrack(name);
 		
 		// Check if we have any tracks
 		if(clips == null) return;
 
-		DBTypes.AUDIO settings = GetSettings(index);
+		DBTypes.AUDIO settings = GetSettings(name);
 		if(settings == null) return;
 		
 		audio[audio_source].loop = settings.loop;

@@ -6,25 +6,25 @@ using UnityEngine;
 // ----------------------------------------- //
 public class TELROZOAudioManager : MonoBehaviour 
 {
-	static TELROZOAudioManager _telrozoAudio;
+	static TELROZOAudioManager _instance;
 	TELROZOAudio[] audios;
 
 	public static TELROZOAudioManager Instance
 	{
 		get 
 		{
-			if (null == _telrozoAudio) 
+			if (null == _instance) 
 			{
 				TELROZOAudioManager[] objects = GameObject.FindObjectsOfType<TELROZOAudioManager>();
 				
 				if(objects != null && objects.Length > 0)
 				{	
-					_telrozoAudio = objects[0];
+					_instance = objects[0];
 					foreach(TELROZOAudioManager obj in objects)
 					{
-						if(obj != _telrozoAudio) Destroy(obj.gameObject);
+						if(obj != _instance) Destroy(obj.gameObject);
 					}
-					_telrozoAudio.InitAudio();
+					_instance.InitAudio();
 				}
 				else
 				{
@@ -32,7 +32,7 @@ public class TELROZOAudioManager : MonoBehaviour
 				}
 			}
 		
-			return _telrozoAudio;
+			return _instance;
 		}
 	}
 
@@ -43,10 +43,10 @@ public class TELROZOAudioManager : MonoBehaviour
 	void Start()
 	{
 		// If an audioManager already exists then destroy it
-		if(null != _telrozoAudio && _telrozoAudio != this) 
+		if(null != _instance && _instance != this) 
 		{	
 			Destroy(gameObject);
-			_telrozoAudio.transform.position = Camera.main.transform.position;	
+			_instance.transform.position = Camera.main.transform.position;	
 		}
 		else
 		{
