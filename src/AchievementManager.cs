@@ -10,7 +10,7 @@ public class AchievementManager {
         GooglePlayConnection.ActionConnectionStateChanged += OnConnectionStateChanged;
 
         //subscribed to connection result result event
-        GooglePlayConnection.ActionConnectionResultReceived += ActionConnectionResultReceived;
+        GooglePlayConnection.ActionConnectionResultReceived += OnConnectionResultReceived;
 
         GooglePlayManager.ActionAchievementsLoaded += OnAchievementsLoaded;
 
@@ -52,7 +52,7 @@ public class AchievementManager {
         }
     }
 
-    private static void ActionConnectionResultReceived(GooglePlayConnectionResult result) {
+    private static void OnConnectionResultReceived(GooglePlayConnectionResult result) {
         if (result.IsSuccess)
         {
 

@@ -27,7 +27,7 @@ public class TELROZOTween : MonoBehaviour
 	// Movement methods
 	public static IEnumerator MoveToLocation( Transform source, Vector3 target_pos, float speed, bool off_screen = false, System.Action OnComplete = null, bool accelerate = true)
 	{
-        yield return Instance.StartCoroutine(__MoveToLocation(source, target_pos, speed, off_screen, false));
+        yield return Instance.StartCoroutine(DoMoveToLocation(source, target_pos, speed, off_screen, false));
         if( null != OnComplete )
 			OnComplete();
 
@@ -35,19 +35,19 @@ public class TELROZOTween : MonoBehaviour
 
 	public static IEnumerator MoveToLocation( Transform source, Vector3 target_pos, eAnimationState data, float speed, bool off_screen = false, System.Action<eAnimationState> OnCompleteEvent = null)
 	{
-        yield return Instance.StartCoroutine(__MoveToLocation(source, target_pos, speed, off_screen,true));
+        yield return Instance.StartCoroutine(DoMoveToLocation(source, target_pos, speed, off_screen,true));
 		if( null != OnCompleteEvent )
             OnCompleteEvent(data);
 	}
 	
 	public static IEnumerator MoveToLocation( Transform source, Vector3 target_pos, GAME.GameState data, float speed, bool off_screen = false, System.Action<GAME.GameState> OnCompleteEvent = null)
 	{
-        yield return Instance.StartCoroutine(__MoveToLocation(source, target_pos, speed, off_screen, true));
+        yield return Instance.StartCoroutine(DoMoveToLocation(source, target_pos, speed, off_screen, true));
         if( null != OnCompleteEvent )
 			OnCompleteEvent(data);
 	}
 
-    static IEnumerator __MoveToLocation( Transform source, Vector3 target_pos, float m_walkSpeedMax = 5f, bool off_screen = false, bool accelerate = true )
+    static IEnumerator DoMoveToLocation( Transform source, Vector3 target_pos, float m_walkSpeedMax = 5f, bool off_screen = false, bool accelerate = true )
 	{
 		m_walkSpeedMax *= 60f;
 		
