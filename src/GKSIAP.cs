@@ -62,10 +62,10 @@ public class GKSIAP : MonoBehaviour, IBackButton
                 Debug.Log("ANDROID gpt.SKU " + gpt.SKU + " DB.IAP[i].googleid : " + DB.IAP[i].googleid + " gpt.LocalizedPrice: " + gpt.LocalizedPrice);
                 if (gpt.SKU == DB.IAP[i].googleid)
                 {
-                    TextMeshProUGUI _tmpPriceLorcked = coins[i].price_locked;
-                    string _priceText = gpt.LocalizedPrice;
-                    coins[i].price.text = _priceText;
-                    _tmpPriceLorcked.text = _priceText;
+                    TextMeshProUGUI price_locked = coins[i].price_locked;
+                    string price_text = gpt.LocalizedPrice;
+                    coins[i].price.text = price_text;
+                    price_locked.text = price_text;
                 }
             }
 
@@ -263,15 +263,15 @@ public class GKSIAP : MonoBehaviour, IBackButton
 
     void EnableButtons()
     {
-        __EnableButtons(true);
+        SetButtonsInteractable(true);
     }
 
     void DisableButtons()
     {
-        __EnableButtons(false);
+        SetButtonsInteractable(false);
     }
 
-    void __EnableButtons(bool interactable)
+    void SetButtonsInteractable(bool interactable)
     {
         close_button.interactable = interactable;
 
