@@ -197,7 +197,7 @@ public class DebugDBAccess : MonoBehaviour
         Inventory.LevelDef = (int)def_slider.value;
         Inventory.LevelHP = (int)hp_slider.value;
         Inventory.Level = (int)level_slider.value;
-        Inventory.XP = level_slider.value > 0f ? (int)DB.HERO_LEVELS[(int)(level_slider.value - 1f)].XP : 0;
+        Inventory.XP = level_slider.value > 0f ? DB.HERO_LEVELS[(int)(level_slider.value - 1f)].XP : 0;
 
         this.UpdateSlidersText();
 
@@ -228,7 +228,7 @@ public class DebugDBAccess : MonoBehaviour
         Inventory.LevelDef = 25;
         Inventory.LevelHP = 25;
         Inventory.StagesUnlocked = DB.LEVEL_DATA.Length - 1;
-        Inventory.XP = (int)DB.HERO_LEVELS[Inventory.Level - 1].XP;
+        Inventory.XP = DB.HERO_LEVELS[Inventory.Level - 1].XP;
 
         UpdateSliders();
         UpdateStagesSliderText();
@@ -331,16 +331,16 @@ public class DebugDBAccess : MonoBehaviour
     public void UpdateSliders()
     {
 
-        stages_slider.value = (float)Inventory.StagesUnlocked;
+        stages_slider.value = Inventory.StagesUnlocked;
 
         weapons_toggle.isOn = Inventory.Weapons.defined.Count == DB.WEAPONS.Length + 1;
         powerups_toggle.isOn = Inventory.Powerups.defined.Count == DB.POWERUPS.Length + 1;
 
-        stages_slider.value = (float)Inventory.StagesUnlocked;
-        level_slider.value = (float)Inventory.Level;
-        hp_slider.value = (float)Inventory.LevelHP;
-        att_slider.value = (float)Inventory.LevelAtt;
-        def_slider.value = (float)Inventory.LevelDef;
+        stages_slider.value = Inventory.StagesUnlocked;
+        level_slider.value = Inventory.Level;
+        hp_slider.value = Inventory.LevelHP;
+        att_slider.value = Inventory.LevelAtt;
+        def_slider.value = Inventory.LevelDef;
 
         UpdateSlidersText();
     }
