@@ -157,26 +157,26 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 			// Shift cycle: a non-obstacle becomes SOLID at level 0, and SOLID becomes SOFTROCK at
 			// level 1. SOFTROCK then goes to levels 2, 3 and 4. At level 4 the next value, 5,
 			// exceeds the limit, so the tile returns to SOLID at level 0.
-			int unsigned = 0;
+			int rock_level = 0;
 			// Scale up
 			if (tile.tile_type.TileType != DBTypes.TILES.eTileType.OBSTACTLE) {
 				index = 0;
 			}else if (index == 0) {
 				index++;
-				unsigned = 1;
+				rock_level = 1;
 			} else if (index == 1) {
-				unsigned = tile.infectionLevel;
-				unsigned++;
-				if (unsigned > 4) {
+				rock_level = tile.infectionLevel;
+				rock_level++;
+				if (rock_level > 4) {
 					index = 0;
-					unsigned = 0;
+					rock_level = 0;
 				}
 
 			}
 
 			// infectionLevel holds the soft-rock level, which GetAttributeValue exports as S
 			// followed by the level.
-			tile.infectionLevel = unsigned;
+			tile.infectionLevel = rock_level;
 			tile.tile_type = solid_tiles [index];
 			tile.tile_type.TileType = DBTypes.TILES.eTileType.OBSTACTLE;
 			tile.SelectTile (solid_tiles [index]);
@@ -329,7 +329,7 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 			buffer = buffer.Substring (0, buffer.Length - 1);
 			buffer += "\n";
 		}
-		UniPasteBoard.SetClipBoardString(buffer.ToString());
+		UniPasteBoard.SetClipBoardString(buffer);
 	}
 	
 	public void LoadLevel() {
@@ -414,7 +414,7 @@ public class TELROZOTileEditorManager : MonoBehaviour {
 	/// infection is still applied.
 	/// </summary>
 	public TELROZOTileEditor GenerateGridTile(int x, int y, DBTypes.TILES tile_type = null, int frozenLevel = 0, DBTypes.ENEMIES.eSpecialAttacks infection = DBTypes.ENEMIES.eSpecialAttacks.NONE) {
-		TELROZOTileEditor tile = Instantiate(tile_prefab) as TELROZOTileEditor;
+		TELROZOTileEditor tile = Instantiate(tile_prefab);
 		tile.SetTileGridPosition (x, y);
 		RectTransform tile_rect = tile.GetComponent<RectTransform> ();
 		tile_rect.SetParent (this.transform);
