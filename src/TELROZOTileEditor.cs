@@ -325,7 +325,7 @@ public class TELROZOTileEditor : MonoBehaviour
     }
 	
 	public void spawnFire() {
-		fire_tile = (UIFireTile)Instantiate(Resources.Load<UIFireTile>("Prefabs/FireTileOverlay"));
+		fire_tile = Instantiate(Resources.Load<UIFireTile>("Prefabs/FireTileOverlay"));
 		fire_tile.transform.SetParent(transform);
 		fire_tile.transform.localPosition = new Vector3( rectTransform.sizeDelta.x / 2f, rectTransform.sizeDelta.y / -2 );
 		fire_tile.ActivateTile(true);
