@@ -66,19 +66,19 @@ public class TestSortingLayersOnGaf : MonoBehaviour
         }
     }
 
-    void GafTriggerededEvent(GAFInternal.Core.GAFBaseClip clip)
+    void GafTriggeredEvent(GAFInternal.Core.GAFBaseClip clip)
     {
         Debug.LogWarning("Triggered event running on frame "+clip.currentFrameNumber);
     }
 
     void AddTrigger()
     {
-        active_clip.addTrigger(GafTriggerededEvent, active_clip.getFramesCount() - 1);
+        active_clip.addTrigger(GafTriggeredEvent, active_clip.getFramesCount() - 1);
     }
 
     void RemoveTrigger()
     {
-        active_clip.removeTrigger(GafTriggerededEvent, active_clip.getFramesCount() - 1);
+        active_clip.removeTrigger(GafTriggeredEvent, active_clip.getFramesCount() - 1);
     }
 
     // Update is called once per frame
