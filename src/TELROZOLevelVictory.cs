@@ -116,7 +116,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
         //Add this screen as a callback for our back button logic
         RegisterBackButton();
 
-        TELROZOStarAward.cueue = new List<TELROZOStarAward>();
+        TELROZOStarAward.queue = new List<TELROZOStarAward>();
         TELROZOStarAward.busy = false;
         video_ad_success = video_ad_closed = true;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class TELROZOStarAward : MonoBehaviour
 {
-    public static List<TELROZOStarAward> cueue;
+    public static List<TELROZOStarAward> queue;
     public static bool busy = false;
 
     public Animator animator;
@@ -20,9 +20,9 @@ public class TELROZOStarAward : MonoBehaviour
     {
         victory_screen.stars_completed = false;
 
-        if (null == cueue)
+        if (null == queue)
         {
-            cueue = new List<TELROZOStarAward>();
+            queue = new List<TELROZOStarAward>();
         }
 
         audiosource = GetComponent<AudioSource>();
@@ -40,7 +40,7 @@ public class TELROZOStarAward : MonoBehaviour
     /// </summary>
     public void Receive()
     {
-        cueue.Add(this);
+        queue.Add(this);
         if(!busy)
         {
             SpawnStar();
@@ -60,10 +60,10 @@ public class TELROZOStarAward : MonoBehaviour
     {
         StartCoroutine(ScaleDownSunBeam());
         busy = false;
-        cueue.RemoveAt(0);
-        if(cueue.Count > 0)
+        queue.RemoveAt(0);
+        if(queue.Count > 0)
         {
-            cueue[0].SpawnStar();
+            queue[0].SpawnStar();
         }
         else
         {

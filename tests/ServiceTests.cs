@@ -111,7 +111,7 @@ public class ServiceTests : GameTest
 		Assert.NotNull(TELROZOScreenshots.screenshots[0]);
 		TELROZOEvents.OnVictory();
 		Run("wait 7");
-		while (TELROZOStarAward.cueue.Count > 0) Run("call " + TELROZOStarAward.cueue[0].name + " OnStarSettled");
+		while (TELROZOStarAward.queue.Count > 0) Run("call " + TELROZOStarAward.queue[0].name + " OnStarSettled");
 		Run("wait 2", "call ScreenShotsPanelPrefab(Clone) PreviewImage 0", "wait 1");
 		TELROZOScreenshots panel = Object.FindObjectOfType<TELROZOScreenshots>();
 		TELROZOScreenshotShare share = Object.FindObjectOfType<TELROZOScreenshotShare>();
