@@ -50,7 +50,7 @@ public class PopupLevelup : MonoBehaviour
 
     public static PopupLevelup SpawnInstance()
     {
-        PopupLevelup popup = Instantiate(Resources.Load<PopupLevelup>("Prefabs/LevelUpScreen")) as PopupLevelup ;        
+        PopupLevelup popup = Instantiate(Resources.Load<PopupLevelup>("Prefabs/LevelUpScreen"));        
         return popup;
     }
 

@@ -7,7 +7,7 @@ using TMPro;
 using GAME;
 public class TELROZOLevelGameOver : MonoBehaviour, IBackButton, ISuperSonicAdHander {
 	public static TELROZOLevelGameOver SpawnInstance (eGameOverScreen type) {
-		TELROZOLevelGameOver instance = (TELROZOLevelGameOver) Instantiate(Resources.Load<TELROZOLevelGameOver>("Screens/GameOver"));
+		TELROZOLevelGameOver instance = Instantiate(Resources.Load<TELROZOLevelGameOver>("Screens/GameOver"));
 		return instance;
    	}
    	public GameObject screen_lost_moves_obj;

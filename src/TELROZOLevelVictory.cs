@@ -75,7 +75,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 
 
 	public static TELROZOLevelVictory SpawnInstance(){
-    	TELROZOLevelVictory new_screen = Instantiate( Resources.Load<TELROZOLevelVictory>("Screens/LevelVictory")) as TELROZOLevelVictory;
+    	TELROZOLevelVictory new_screen = Instantiate( Resources.Load<TELROZOLevelVictory>("Screens/LevelVictory"));
     	return new_screen;
     }
 
@@ -86,8 +86,7 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
     }
 
     void ShowShamus(){
-    	TELROZOShamusDialogue s = TELROZOCharacterPool.Requisition( ePooledCharacters.Shamus, transform ).GetComponent<TELROZOShamusDialogue>();
-    	shamus =s;
+    	shamus = TELROZOCharacterPool.Requisition( ePooledCharacters.Shamus, transform ).GetComponent<TELROZOShamusDialogue>();
     }
 
 
