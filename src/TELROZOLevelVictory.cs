@@ -164,9 +164,9 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
         Invoke("BeginCounter", .5f);        //We have to delay a little because the state machine must be set up properly first
 
         string LevelString = "Level_Complete_";
-        int lcLevel = TELROZOLevel.CurrentLevelInfo.ID;
+        int level_id = TELROZOLevel.CurrentLevelInfo.ID;
 
-        TELROZOGoogleAnalithics.LogScreen(LevelString + lcLevel.ToString("000"));
+        TELROZOGoogleAnalithics.LogScreen(LevelString + level_id.ToString("000"));
 
 	}
 
@@ -231,10 +231,10 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 
     public virtual void onSetStateCountScore() {
         if (null == TELROZOAudioManager.Instance) return;
-        StartCoroutine(__startScoreCountdown());
+        StartCoroutine(StartScoreCountdown());
 	}
 
-    IEnumerator __startScoreCountdown() {
+    IEnumerator StartScoreCountdown() {
         yield return new WaitForSeconds(delay_before_countdown);
         StartCoroutine(AddPoint(TELROZOLevel.currentScore));
     }
@@ -530,15 +530,15 @@ public class TELROZOLevelVictory : MonoBehaviour, IBackButton, ISuperSonicAdHand
 
     }
 
-    IEnumerator AnimateCoinToTarget(Transform source, Vector3 destination, float time, bool gold_bonus = true) {
-        Vector3 current_time = Vector3.zero;
+    IEnumerator AnimateCoinToTarget(Transform source, Vector3 destination, float time, bool coin_doubler = true) {
+        Vector3 velocity = Vector3.zero;
         while( Vector3.Distance( source.position, destination) > 10f ) {
-            source.position = Vector3.SmoothDamp(source.position, destination, ref current_time,time);
+            source.position = Vector3.SmoothDamp(source.position, destination, ref velocity,time);
             yield return 0;
         }
 
         // each animated coin that hits the target counts
-        UpdateGoldLootTally( gold_bonus );
+        UpdateGoldLootTally( coin_doubler );
 
         Destroy(source.gameObject);
 
