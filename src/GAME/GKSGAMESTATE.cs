@@ -1063,8 +1063,7 @@ namespace GAME
                 TELROZOEvents.OnStopMoving();
             }
 
-            bool ret = (TELROZOLevel.currentWaveEnemies.Count == 0 || TELROZOLevel.currentWaveEnemies[0].transform.position.x <= TELROZOLevel.currentWaveEnemies[0].startPosition.x);
-            return ret;
+            return (TELROZOLevel.currentWaveEnemies.Count == 0 || TELROZOLevel.currentWaveEnemies[0].transform.position.x <= TELROZOLevel.currentWaveEnemies[0].startPosition.x);
         }
 
         /// <summary>
@@ -1192,8 +1191,7 @@ namespace GAME
                     case "HEALTHBOOST":
                     case "LIGHTSHIELD":
                         {
-                            string str2 = effect.powerup.ID;
-                            switch (str2)
+                            switch (effect.powerup.ID)
                             {
                                 case "HEALTHBOOST":
                                     effect.PlaySound(Inventory.LevelHP);
@@ -1237,8 +1235,7 @@ namespace GAME
             TELROZOSpecialEffects new_effect = null;
             POWERUPS power_to_use = scroll.powerup;
 
-            string str = power_to_use.ID;
-            switch (str)
+            switch (power_to_use.ID)
             {
                 #region self buffs
                 case "POISONMULTIPLY":

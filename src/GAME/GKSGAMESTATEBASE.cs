@@ -310,13 +310,13 @@ namespace GAME
                 TELROZOLevel.CollectTile(a_type);
             }
 
-            if (null == (System.Object)this.to_collect)
+            if (null == this.to_collect)
             {
                 this.to_collect = new List<TELROZOCollectible>();
             }
 
             float x_off = UnityEngine.Random.Range(-50f, 50f);
-            var clone = (TELROZOCollectible)Instantiate(Resources.Load<TELROZOCollectible>("Prefabs/CollectablePrefab"));
+            var clone = Instantiate(Resources.Load<TELROZOCollectible>("Prefabs/CollectablePrefab"));
             clone.SpecifyCollectible(a_type.tile_type);
             clone.transform.SetX(x_off);
             clone.transform.SetParent(this.transform.parent);
@@ -379,7 +379,7 @@ namespace GAME
                 return;
             }
 
-            VictoryScreen victory_screen = (VictoryScreen)Instantiate(Resources.Load<VictoryScreen>("Screens/VictoryScreen"));
+            VictoryScreen victory_screen = Instantiate(Resources.Load<VictoryScreen>("Screens/VictoryScreen"));
             victory_screen.transform.position = new Vector3(0f, 0f, -800f);
             victory_screen.transform.SetParent(GameObject.Find("OverlayCanvas").transform, false);
             TELROZOLevel.isGameOver = true;
@@ -431,7 +431,7 @@ namespace GAME
             {
                 this.SetState(GameState.WAITING_FOR_NUKE);
             }
-            TELROZODeathChunks death_chunks = Instantiate(Resources.Load<TELROZODeathChunks>("Prefabs/Deathchunks"), enemy.transform.position, Quaternion.identity) as TELROZODeathChunks;
+            TELROZODeathChunks death_chunks = Instantiate(Resources.Load<TELROZODeathChunks>("Prefabs/Deathchunks"), enemy.transform.position, Quaternion.identity);
             death_chunks.transform.SetParent(enemy.transform, true);
             death_chunks.death_chunks_to_use = enemy.enemyType.DeathChunks;
             if (!TELROZOLevel.deadEnemies.Contains(enemy))
@@ -538,7 +538,7 @@ namespace GAME
 
         public void ScheduleShamus(int count, int turn)
         {
-            if (null == (System.Object)this.ShamusShedule)
+            if (null == this.ShamusShedule)
             {
                 this.ShamusShedule = new Dictionary<int, int>();
             }
