@@ -37,8 +37,7 @@ public class TELROZOCharacterBase : MonoBehaviour
     {
         get
         {
-            GameObject o = null;
-            o = GameObject.Find("GAFLayerAttack");
+            GameObject o = GameObject.Find("GAFLayerAttack");
             return !o ? null : o.transform;
         }
     }
@@ -47,8 +46,7 @@ public class TELROZOCharacterBase : MonoBehaviour
     {
         get
         {
-            GameObject o = null;
-            o = GameObject.Find("GAFLayer");
+            GameObject o = GameObject.Find("GAFLayer");
             return !o ? null : o.transform;
         }
     }
@@ -169,7 +167,7 @@ public class TELROZOCharacterBase : MonoBehaviour
         if (load_powerups_prefab)
         {
             TELROZOActivePowerups source = Resources.Load<TELROZOActivePowerups>("Prefabs/ActivePowerupsPrefab");
-            powerups_parent = GameObject.Instantiate(source) as TELROZOActivePowerups;
+            powerups_parent = GameObject.Instantiate(source);
         }
 
         GetAllRenderers();

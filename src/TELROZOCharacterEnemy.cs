@@ -132,8 +132,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
             enemy_die_audio = new AudioClip[num];
             for (int i = 0; i < num; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.DieSounds[i]);
-                enemy_die_audio[i] = clip;
+                enemy_die_audio[i] = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.DieSounds[i]);
             }
         }
         if (enemyType.TakeDamageSounds.Length > 0)
@@ -142,8 +141,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
             enemy_hit_audio = new AudioClip[num];
             for (int i = 0; i < num; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.TakeDamageSounds[i]);
-                enemy_hit_audio[i] = clip;
+                enemy_hit_audio[i] = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.TakeDamageSounds[i]);
             }
         }
         attack_audio = new AudioClip[enemyType.AttackAudio.Length];
@@ -187,9 +185,8 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
     {
         if (enemyType != null)
         {
-            foreach (var a in enemyType.attackFrames)
+            foreach (int frame in enemyType.attackFrames)
             {
-                int frame = (int)a;
                 if (frame == 0)
                     continue;
                 try
@@ -324,7 +321,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         }
 
         state.SetState(a_enemyState);
-        switch ((eAnimationState)a_enemyState)
+        switch (a_enemyState)
         {
             case eAnimationState.Hit:
                 this.PlayAnimation(state.CurrentState.ToString(), GAFWrapMode.Once);

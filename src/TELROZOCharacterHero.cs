@@ -39,7 +39,7 @@ public class TELROZOCharacterHero : MonoBehaviour
     {
         m_canRunToNextWave = true;
         TELROZOCharacterHero origin_hero = Resources.Load<TELROZOCharacterHero>("Heroes/" + heroData.Prefab);
-        TELROZOCharacterHero hero = (TELROZOCharacterHero)GameObject.Instantiate(origin_hero);
+        TELROZOCharacterHero hero = GameObject.Instantiate(origin_hero);
 
         hero.char_base.load_powerups_prefab = true;
 
@@ -248,8 +248,7 @@ public class TELROZOCharacterHero : MonoBehaviour
             char_base.enemy_die_audio = new AudioClip[count];
             for (int i = 0; i < count; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.DieSounds[i]);
-                char_base.enemy_die_audio[i] = clip;
+                char_base.enemy_die_audio[i] = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.DieSounds[i]);
             }
         }
 
@@ -259,8 +258,7 @@ public class TELROZOCharacterHero : MonoBehaviour
             char_base.enemy_hit_audio = new AudioClip[count];
             for (int i = 0; i < count; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.TakeDamageSounds[i]);
-                char_base.enemy_hit_audio[i] = clip;
+                char_base.enemy_hit_audio[i] = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.TakeDamageSounds[i]);
             }
         }
 
@@ -270,8 +268,7 @@ public class TELROZOCharacterHero : MonoBehaviour
             sword_slash_audio = new AudioClip[count];
             for (int i = 0; i < count; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.AttackSound[i]);
-                sword_slash_audio[i] = clip;
+                sword_slash_audio[i] = Resources.Load<AudioClip>("Heroes/_sound/" + heroData.AttackSound[i]);
             }
         }
         if (string.Empty != heroData.ShieldSound)

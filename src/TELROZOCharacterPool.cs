@@ -54,7 +54,7 @@ public class TELROZOCharacterPool : MonoBehaviour
 	{
 		if(null == Instance.tavern)
 		{
-			Instance.tavern = (GameObject.Instantiate(Resources.Load<TELROZOTavern>("Prefabs/TavernPrefab"))) as TELROZOTavern;
+			Instance.tavern = GameObject.Instantiate(Resources.Load<TELROZOTavern>("Prefabs/TavernPrefab"));
 		}
 		else
 		{
@@ -110,7 +110,7 @@ public class TELROZOCharacterPool : MonoBehaviour
 
 	IEnumerator LoadKnight()
 	{
-		knight = (GameObject.Instantiate(Resources.Load<TELROZOCharacterBase>("Heroes/" + DB.HEROES[0].Prefab))) as TELROZOCharacterBase;
+		knight = GameObject.Instantiate(Resources.Load<TELROZOCharacterBase>("Heroes/" + DB.HEROES[0].Prefab));
 
 		GameObject.Destroy(knight.GetComponent<TELROZOCharacterHero>());
 		ReturnCharacter(knight.transform);
@@ -129,7 +129,7 @@ public class TELROZOCharacterPool : MonoBehaviour
 
 	IEnumerator LoadShamus()
 	{
-		shamus = (GameObject.Instantiate(Resources.Load<TELROZOCharacterBase>(DB.ACTORS.SHAMUS.avatar))) as TELROZOCharacterBase;
+		shamus = GameObject.Instantiate(Resources.Load<TELROZOCharacterBase>(DB.ACTORS.SHAMUS.avatar));
 		ReturnCharacter(shamus.transform);
 		yield return new WaitForSeconds(0.07f);
 		shamus.FindBodyParts();

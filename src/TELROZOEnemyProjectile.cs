@@ -31,9 +31,7 @@ public class TELROZOEnemyProjectile : MonoBehaviour
 
 	public static TELROZOEnemyProjectile SpawnInstance()
 	{
-		TELROZOEnemyProjectile ret = GameObject.Instantiate(Resources.Load<TELROZOEnemyProjectile>("EnemyProjectile"));
-
-		return ret;
+		return GameObject.Instantiate(Resources.Load<TELROZOEnemyProjectile>("EnemyProjectile"));
 	}
 
 	void Start()
@@ -133,9 +131,8 @@ public class TELROZOEnemyProjectile : MonoBehaviour
 	}
 	void MoveToTarget()
 	{
-		float x;
 		Vector2 p = projectile.anchoredPosition;
-		x = Mathf.SmoothDamp(p.x, target_position.x, ref x_movement_velocity, 1.0f);
+		float x = Mathf.SmoothDamp(p.x, target_position.x, ref x_movement_velocity, 1.0f);
 
 		velocity += -15f * Time.deltaTime;
 
@@ -145,8 +142,7 @@ public class TELROZOEnemyProjectile : MonoBehaviour
 			TargetReached();
 		}
 
-		float angle;
-		angle = Mathf.Atan2(velocity, -oldx) * Mathf.Rad2Deg + 90f;
+		float angle = Mathf.Atan2(velocity, -oldx) * Mathf.Rad2Deg + 90f;
 		graphic.transform.eulerAngles = new Vector3(0, 0, angle);
 	}
 
