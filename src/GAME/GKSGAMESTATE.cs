@@ -1183,10 +1183,10 @@ namespace GAME
                 return;
             }
 
-            string str = effect.powerup.ID;
-            if (str != null)
+            string powerup_id = effect.powerup.ID;
+            if (powerup_id != null)
             {
-                switch (str)
+                switch (powerup_id)
                 {
                     case "HEALTHBOOST":
                     case "LIGHTSHIELD":
@@ -1277,20 +1277,20 @@ namespace GAME
                 case "HEALTHBOOST":
                 case "LIGHTSHIELD":
                     {
-                        TELROZOSpecialEffects effect12 = Object.Instantiate(Resources.Load<TELROZOSpecialEffects>("Effects/Effects"));
+                        TELROZOSpecialEffects effect = Object.Instantiate(Resources.Load<TELROZOSpecialEffects>("Effects/Effects"));
                         if (TELROZOExtentionCharacters.IsInflictedWith(TELROZOCharacterHero.Instance.char_base, power_to_use))
                         {
                             TELROZOExtentionCharacters.DisableEffect(TELROZOCharacterHero.Instance.char_base, power_to_use);
                         }
-                        effect12.PositionEffect(power_to_use, TELROZOCharacterHero.Instance.char_base);
+                        effect.PositionEffect(power_to_use, TELROZOCharacterHero.Instance.char_base);
                         if (!TELROZOExtentionPOWERUPS.InstantAttack(power_to_use))
                         {
-                            TELROZOCharacterHero.Instance.char_base.powerups_parent.SpawnPowerupView(effect12);
+                            TELROZOCharacterHero.Instance.char_base.powerups_parent.SpawnPowerupView(effect);
                             TELROZOCharacterHero.Instance.char_base.ZDepth = (TELROZOCharacterBase.z_depth - 500f);
                         }
                         if (power_to_use == DB.POWERUPS.LIGHTSHIELD)
                         {
-                            effect12.PlaySound(TELROZOExtentionPOWERUPS.Level(power_to_use) - 1);
+                            effect.PlaySound(TELROZOExtentionPOWERUPS.Level(power_to_use) - 1);
                         }
                         break;
                     }

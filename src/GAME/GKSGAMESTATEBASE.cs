@@ -303,11 +303,11 @@ namespace GAME
         [System.NonSerialized]
         public List<TELROZOCollectible> to_collect;
 
-        protected void OnSpawnCollectable(TELROZOTile a_type)
+        protected void OnSpawnCollectable(TELROZOTile tile)
         {
-            if (a_type.tile_type.TileType != TILES.eTileType.COLLECTABLE)
+            if (tile.tile_type.TileType != TILES.eTileType.COLLECTABLE)
             {
-                TELROZOLevel.CollectTile(a_type);
+                TELROZOLevel.CollectTile(tile);
             }
 
             if (null == this.to_collect)
@@ -317,7 +317,7 @@ namespace GAME
 
             float x_off = UnityEngine.Random.Range(-50f, 50f);
             var clone = Instantiate(Resources.Load<TELROZOCollectible>("Prefabs/CollectablePrefab"));
-            clone.SpecifyCollectible(a_type.tile_type);
+            clone.SpecifyCollectible(tile.tile_type);
             clone.transform.SetX(x_off);
             clone.transform.SetParent(this.transform.parent);
             clone.transform.SetAsLastSibling();
@@ -480,11 +480,11 @@ namespace GAME
         {
             TELROZOTile tile;
             TELROZOTile[,] grid = TELROZOJewelsPanel.grid;
-            int c1 = grid.GetLength(0);
-            int c2 = grid.GetLength(1);
-            for (int c = 0; c < c1; c++)
+            int columns = grid.GetLength(0);
+            int rows = grid.GetLength(1);
+            for (int c = 0; c < columns; c++)
             {
-                for (int r = 0; r < c2; r++)
+                for (int r = 0; r < rows; r++)
                 {
                     tile = grid[c, r];
                     if (null != tile)
