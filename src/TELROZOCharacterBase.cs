@@ -154,7 +154,6 @@ public class TELROZOCharacterBase : MonoBehaviour
 
     private DBTypes.ENEMIES _enemy_type;
     private bool being_tinted;
-    private static Dictionary<string, int> apa;
 
     public virtual void Start()
     {
@@ -402,10 +401,10 @@ public class TELROZOCharacterBase : MonoBehaviour
         bool frozen = null != frozen_check && TELROZOExtentionCharacters.ShouldBeFrozen(frozen_check);
         if (play_hit && !frozen) PlayAnimation("Hit", GAFWrapMode.Once);
         if (!frozen) HitTints(play_hit ? 0.2f : 1);
-        TELROZOCharacterEnemy a = this as TELROZOCharacterEnemy;
-        if (null != a)
+        TELROZOCharacterEnemy enemy = this as TELROZOCharacterEnemy;
+        if (null != enemy)
         {
-            if (a.IsChest || a.IsNPC)
+            if (enemy.IsChest || enemy.IsNPC)
             {
                 return;
             }

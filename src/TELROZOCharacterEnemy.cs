@@ -158,8 +158,8 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         SetupDamageTriggers();
         ChangeState(eAnimationState.Idle);
         this.m_initialised = true;
-        float EnemyScaleTemp = UnityEngine.Random.Range(DB.GAMEDATA[0].EnemyScale[0], DB.GAMEDATA[0].EnemyScale[1]);
-        transform.localScale *= enemyType.CharacterScale * EnemyScaleTemp;
+        float random_scale = UnityEngine.Random.Range(DB.GAMEDATA[0].EnemyScale[0], DB.GAMEDATA[0].EnemyScale[1]);
+        transform.localScale *= enemyType.CharacterScale * random_scale;
         FlipX();
         TELROZOEvents.Instance.onRunToWaveCommense += RunOn;
         TELROZOEvents.Instance.onEnemyTakeDamage += OnTakeDamage;
@@ -433,9 +433,9 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         int overkill = starting_value;
 
         int i = 0;
-        foreach (var a in TELROZOCharacterHero.Instance.ActualDamageToDeal)
+        foreach (var damage in TELROZOCharacterHero.Instance.ActualDamageToDeal)
         {
-            overkill += ((i++ == 0) ? 0 : a);
+            overkill += ((i++ == 0) ? 0 : damage);
         }
 
         if (overkill >= 50)

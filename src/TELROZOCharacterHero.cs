@@ -109,9 +109,9 @@ public class TELROZOCharacterHero : MonoBehaviour
     {
         get
         {
-            int raw_defense = HeroHP;
+            int raw_health = HeroHP;
             int bonus = HEquipment.equipped_weapon == null ? 0 : HEquipment.equipped_weapon.HealthBonus(false);
-            return raw_defense + bonus;
+            return raw_health + bonus;
         }
     }
 
@@ -806,7 +806,7 @@ public class TELROZOCharacterHero : MonoBehaviour
         Debug.LogWarning("calling hero died");
         GAME.GKSGAMESTATEBASE.Instance.last_turn_checked_enemy_attack--;
 
-        var go = TELROZOLevelGameOver.SpawnInstance(eGameOverScreen.Revive);
-        go.transform.SetParent(GameObject.Find("OverlayCanvas").transform, false);
+        var game_over_screen = TELROZOLevelGameOver.SpawnInstance(eGameOverScreen.Revive);
+        game_over_screen.transform.SetParent(GameObject.Find("OverlayCanvas").transform, false);
     }
 }
