@@ -37,8 +37,7 @@ public class TELROZOCharacterBase : MonoBehaviour
     {
         get
         {
-            GameObject o = null;
-            o = GameObject.Find("GAFLayerAttack");
+            GameObject o = GameObject.Find("GAFLayerAttack");
             return !o ? null : o.transform;
         }
     }
@@ -47,8 +46,7 @@ public class TELROZOCharacterBase : MonoBehaviour
     {
         get
         {
-            GameObject o = null;
-            o = GameObject.Find("GAFLayer");
+            GameObject o = GameObject.Find("GAFLayer");
             return !o ? null : o.transform;
         }
     }
@@ -156,7 +154,6 @@ public class TELROZOCharacterBase : MonoBehaviour
 
     private DBTypes.ENEMIES _enemy_type;
     private bool being_tinted;
-    private static Dictionary<string, int> apa;
 
     public virtual void Start()
     {
@@ -169,7 +166,7 @@ public class TELROZOCharacterBase : MonoBehaviour
         if (load_powerups_prefab)
         {
             TELROZOActivePowerups source = Resources.Load<TELROZOActivePowerups>("Prefabs/ActivePowerupsPrefab");
-            powerups_parent = GameObject.Instantiate(source) as TELROZOActivePowerups;
+            powerups_parent = GameObject.Instantiate(source);
         }
 
         GetAllRenderers();
@@ -404,10 +401,10 @@ public class TELROZOCharacterBase : MonoBehaviour
         bool frozen = null != frozen_check && TELROZOExtentionCharacters.ShouldBeFrozen(frozen_check);
         if (play_hit && !frozen) PlayAnimation("Hit", GAFWrapMode.Once);
         if (!frozen) HitTints(play_hit ? 0.2f : 1);
-        TELROZOCharacterEnemy a = this as TELROZOCharacterEnemy;
-        if (null != a)
+        TELROZOCharacterEnemy enemy = this as TELROZOCharacterEnemy;
+        if (null != enemy)
         {
-            if (a.IsChest || a.IsNPC)
+            if (enemy.IsChest || enemy.IsNPC)
             {
                 return;
             }

@@ -132,8 +132,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
             enemy_die_audio = new AudioClip[num];
             for (int i = 0; i < num; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.DieSounds[i]);
-                enemy_die_audio[i] = clip;
+                enemy_die_audio[i] = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.DieSounds[i]);
             }
         }
         if (enemyType.TakeDamageSounds.Length > 0)
@@ -142,8 +141,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
             enemy_hit_audio = new AudioClip[num];
             for (int i = 0; i < num; i++)
             {
-                AudioClip clip = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.TakeDamageSounds[i]);
-                enemy_hit_audio[i] = clip;
+                enemy_hit_audio[i] = Resources.Load<AudioClip>("Enemies/_Sounds/" + enemyType.TakeDamageSounds[i]);
             }
         }
         attack_audio = new AudioClip[enemyType.AttackAudio.Length];
@@ -160,8 +158,8 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         SetupDamageTriggers();
         ChangeState(eAnimationState.Idle);
         this.m_initialised = true;
-        float EnemyScaleTemp = UnityEngine.Random.Range(DB.GAMEDATA[0].EnemyScale[0], DB.GAMEDATA[0].EnemyScale[1]);
-        transform.localScale *= enemyType.CharacterScale * EnemyScaleTemp;
+        float random_scale = UnityEngine.Random.Range(DB.GAMEDATA[0].EnemyScale[0], DB.GAMEDATA[0].EnemyScale[1]);
+        transform.localScale *= enemyType.CharacterScale * random_scale;
         FlipX();
         TELROZOEvents.Instance.onRunToWaveCommense += RunOn;
         TELROZOEvents.Instance.onEnemyTakeDamage += OnTakeDamage;
@@ -187,9 +185,8 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
     {
         if (enemyType != null)
         {
-            foreach (var a in enemyType.attackFrames)
+            foreach (int frame in enemyType.attackFrames)
             {
-                int frame = (int)a;
                 if (frame == 0)
                     continue;
                 try
@@ -324,7 +321,7 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         }
 
         state.SetState(a_enemyState);
-        switch ((eAnimationState)a_enemyState)
+        switch (a_enemyState)
         {
             case eAnimationState.Hit:
                 this.PlayAnimation(state.CurrentState.ToString(), GAFWrapMode.Once);
@@ -436,9 +433,9 @@ public class TELROZOCharacterEnemy : TELROZOCharacterBase
         int overkill = starting_value;
 
         int i = 0;
-        foreach (var a in TELROZOCharacterHero.Instance.ActualDamageToDeal)
+        foreach (var damage in TELROZOCharacterHero.Instance.ActualDamageToDeal)
         {
-            overkill += ((i++ == 0) ? 0 : a);
+            overkill += ((i++ == 0) ? 0 : damage);
         }
 
         if (overkill >= 50)

@@ -1063,8 +1063,7 @@ namespace GAME
                 TELROZOEvents.OnStopMoving();
             }
 
-            bool ret = (TELROZOLevel.currentWaveEnemies.Count == 0 || TELROZOLevel.currentWaveEnemies[0].transform.position.x <= TELROZOLevel.currentWaveEnemies[0].startPosition.x);
-            return ret;
+            return (TELROZOLevel.currentWaveEnemies.Count == 0 || TELROZOLevel.currentWaveEnemies[0].transform.position.x <= TELROZOLevel.currentWaveEnemies[0].startPosition.x);
         }
 
         /// <summary>
@@ -1184,16 +1183,15 @@ namespace GAME
                 return;
             }
 
-            string str = effect.powerup.ID;
-            if (str != null)
+            string powerup_id = effect.powerup.ID;
+            if (powerup_id != null)
             {
-                switch (str)
+                switch (powerup_id)
                 {
                     case "HEALTHBOOST":
                     case "LIGHTSHIELD":
                         {
-                            string str2 = effect.powerup.ID;
-                            switch (str2)
+                            switch (effect.powerup.ID)
                             {
                                 case "HEALTHBOOST":
                                     effect.PlaySound(Inventory.LevelHP);
@@ -1237,8 +1235,7 @@ namespace GAME
             TELROZOSpecialEffects new_effect = null;
             POWERUPS power_to_use = scroll.powerup;
 
-            string str = power_to_use.ID;
-            switch (str)
+            switch (power_to_use.ID)
             {
                 #region self buffs
                 case "POISONMULTIPLY":
@@ -1280,20 +1277,20 @@ namespace GAME
                 case "HEALTHBOOST":
                 case "LIGHTSHIELD":
                     {
-                        TELROZOSpecialEffects effect12 = Object.Instantiate(Resources.Load<TELROZOSpecialEffects>("Effects/Effects"));
+                        TELROZOSpecialEffects effect = Object.Instantiate(Resources.Load<TELROZOSpecialEffects>("Effects/Effects"));
                         if (TELROZOExtentionCharacters.IsInflictedWith(TELROZOCharacterHero.Instance.char_base, power_to_use))
                         {
                             TELROZOExtentionCharacters.DisableEffect(TELROZOCharacterHero.Instance.char_base, power_to_use);
                         }
-                        effect12.PositionEffect(power_to_use, TELROZOCharacterHero.Instance.char_base);
+                        effect.PositionEffect(power_to_use, TELROZOCharacterHero.Instance.char_base);
                         if (!TELROZOExtentionPOWERUPS.InstantAttack(power_to_use))
                         {
-                            TELROZOCharacterHero.Instance.char_base.powerups_parent.SpawnPowerupView(effect12);
+                            TELROZOCharacterHero.Instance.char_base.powerups_parent.SpawnPowerupView(effect);
                             TELROZOCharacterHero.Instance.char_base.ZDepth = (TELROZOCharacterBase.z_depth - 500f);
                         }
                         if (power_to_use == DB.POWERUPS.LIGHTSHIELD)
                         {
-                            effect12.PlaySound(TELROZOExtentionPOWERUPS.Level(power_to_use) - 1);
+                            effect.PlaySound(TELROZOExtentionPOWERUPS.Level(power_to_use) - 1);
                         }
                         break;
                     }
