@@ -17,7 +17,7 @@ public class HPowerup : MonoBehaviour, IBackButton
 
 	public static HPowerup SpawnInstance ( )
 	{
-		_instance = Instantiate (Resources.Load<HPowerup>("Screens/Config_1_MagicSelect")) as HPowerup;
+		_instance = Instantiate (Resources.Load<HPowerup>("Screens/Config_1_MagicSelect"));
 		_instance.name = _instance.name.Replace ("(Clone)", string.Empty);
 		DontDestroyOnLoad (_instance.gameObject);
 	
@@ -67,8 +67,7 @@ public class HPowerup : MonoBehaviour, IBackButton
 
 		int element_id = 0;
 		for (int i = 0; i < 4; i++) {
-			UIPowerupElement element = UIPowerupElement.SpawnInstance (element_id,this,element_parent.transform);
-			elements[element_id] = element;
+			elements[element_id] = UIPowerupElement.SpawnInstance (element_id,this,element_parent.transform);
 			element_id++;
 		}
 
@@ -94,7 +93,7 @@ public class HPowerup : MonoBehaviour, IBackButton
 		{
 			powerup_item_view = new SSPowerupSelect[4];
 			for (int i = 0; i < 4; i++) {
-				SSPowerupSelect power = Instantiate (Resources.Load<SSPowerupSelect> ("Prefabs/PowerupSelectPrefab")) as SSPowerupSelect;
+				SSPowerupSelect power = Instantiate (Resources.Load<SSPowerupSelect> ("Prefabs/PowerupSelectPrefab"));
 				power.element_group = this;
 				powerup_item_view [i] = power;
 				power.transform.SetParent (powerup_item_parent.transform);

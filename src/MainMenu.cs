@@ -213,7 +213,7 @@ public class MainMenu : MonoBehaviour, IBackButton
 
 	public void ShowCredits()
 	{
-        GameObject obj = Instantiate(CreditsScreen) as GameObject;
+        GameObject obj = Instantiate(CreditsScreen);
 
         obj.transform.SetParent(this.transform.parent);
         obj.transform.SetAsLastSibling();

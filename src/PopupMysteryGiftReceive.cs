@@ -64,8 +64,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
         }
         if(_instance == null)
         {     
-            _instance = Resources.Load<PopupMysteryGiftReceive>("Prefabs/MysteryGiftReceive");
-            _instance = Instantiate(_instance);
+            _instance = Instantiate(Resources.Load<PopupMysteryGiftReceive>("Prefabs/MysteryGiftReceive"));
             _instance.show_timer = timer;
             _instance.force_item = -1;
             if (hide_on_create)
@@ -696,11 +695,10 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
     protected void ShowNewStat(int stat)
     {
 
-        TextMeshProUGUI hp_tmp = hp_textpro;
         Color color = this.current_colour;
         def_textpro.color = color;
         att_textpro.color = color;
-        hp_tmp.color = color;
+        hp_textpro.color = color;
         int inc = this.stat_upgrades;
         int o = 0;
         int p = 0;
@@ -761,8 +759,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
 
         }
 
-        TextMeshProUGUI tmp = hp_textpro;
-        tmp.text = TELROZOCharacterHero.HeroHP.ToString();
+        hp_textpro.text = TELROZOCharacterHero.HeroHP.ToString();
         att_textpro.text = TELROZOCharacterHero.HeroAtt.ToString();
         def_textpro.text = TELROZOCharacterHero.HeroDef.ToString();
 

@@ -80,8 +80,7 @@ public class TELROZOSettingsWindow : MonoBehaviour, IBackButton
 
     public static TELROZOSettingsWindow SpawnInstance()
     {
-        TELROZOSettingsWindow pSpawn = Instantiate(Resources.Load<TELROZOSettingsWindow>("Prefabs/Options"));
-        return pSpawn;
+        return Instantiate(Resources.Load<TELROZOSettingsWindow>("Prefabs/Options"));
     }
 
     void Start()

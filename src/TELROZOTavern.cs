@@ -233,7 +233,7 @@ public class TELROZOTavern : UDEA, IBackButton, ISuperSonicAdHander
         {
             if (null == barkeep)
             {
-                Transform tavern = Instantiate(Resources.Load<Transform>("Barkeep/barkeep"), new Vector3(-40000f, 0f, 0f), Quaternion.identity) as Transform;
+                Transform tavern = Instantiate(Resources.Load<Transform>("Barkeep/barkeep"), new Vector3(-40000f, 0f, 0f), Quaternion.identity);
                 barkeep = tavern.GetComponentInChildren<Barkeep>();
                 yield return new WaitForSeconds(0.1f);
                 tavern.SetParent(background_obj.transform);
