@@ -154,13 +154,13 @@ public class HEquipment : MonoBehaviour, IBackButton
 
 	public void ShowUpdatedStats()
 	{
-		int hp = TELROZOCharacterHero.HeroDef;
+		int def = TELROZOCharacterHero.HeroDef;
 		int att = TELROZOCharacterHero.HeroAtt;
-		int def = TELROZOCharacterHero.HeroHP;
+		int hp = TELROZOCharacterHero.HeroHP;
 
-		int hp_upd = hp;
-		int att_upd = att;
 		int def_upd = def;
+		int att_upd = att;
+		int hp_upd = hp;
 
 		if (null == equipped_weapon) {
 			equipped_weapon = DB.WEAPONS [0];
@@ -168,19 +168,19 @@ public class HEquipment : MonoBehaviour, IBackButton
 			hero.HideWeapon (true);
 		} else {
 			if (!(null == equipped_weapon)) {
-				hp_upd += TELROZOExtentionWEAPONS.DefenseBonus (equipped_weapon, false);
+				def_upd += TELROZOExtentionWEAPONS.DefenseBonus (equipped_weapon, false);
 				att_upd += TELROZOExtentionWEAPONS.AttackBonus (equipped_weapon, false);
-				def_upd += TELROZOExtentionWEAPONS.HealthBonus (equipped_weapon, false);
+				hp_upd += TELROZOExtentionWEAPONS.HealthBonus (equipped_weapon, false);
 			}
 
-			string sign_hp = " ";
-			string sign_att = " ";
 			string sign_def = " ";
+			string sign_att = " ";
+			string sign_hp = " ";
 
-			if (hp_upd < hp) {
+			if (def_upd < def) {
 				stat_def.outlineColor = outline_down;
 				stat_def.color = downgraded_color;
-			} else if (hp_upd > hp) {
+			} else if (def_upd > def) {
 				stat_def.outlineColor = outline_up;
 				stat_def.color = upgraded_color;
 			} else {
@@ -199,10 +199,10 @@ public class HEquipment : MonoBehaviour, IBackButton
 				stat_att.color = unchanged_color;
 			}
 
-			if (def_upd < def) {
+			if (hp_upd < hp) {
 				stat_hp.outlineColor = outline_down;
 				stat_hp.color = downgraded_color;
-			} else if (def_upd > def) {
+			} else if (hp_upd > hp) {
 				stat_hp.outlineColor = outline_up;
 				stat_hp.color = upgraded_color;
 			} else {
@@ -210,9 +210,9 @@ public class HEquipment : MonoBehaviour, IBackButton
 				stat_hp.outlineColor = outline_same;
 			}
 
-			stat_def.text = sign_hp + hp_upd;
+			stat_def.text = sign_def + def_upd;
 			stat_att.text = sign_att + att_upd;
-			stat_hp.text = sign_def + def_upd;
+			stat_hp.text = sign_hp + hp_upd;
 		}
 	}
 
