@@ -213,16 +213,16 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
         Inventory.NotificationPrompt += 1;
         Inventory.SaveInventory();
 
-        string a = DB.COPY.notify_first_request.copy;
-        string h = DB.COPY.options_pushnotifications.copy;
-        string y = DB.COPY.notify_yes.copy;
-        string n = DB.COPY.notify_no.copy;
+        string message = DB.COPY.notify_first_request.copy;
+        string title = DB.COPY.options_pushnotifications.copy;
+        string yes = DB.COPY.notify_yes.copy;
+        string no = DB.COPY.notify_no.copy;
         
 
-        Debug.LogWarning("Showing header: " + h + " message " + a+"\nyes:"+y+" no:"+n );
+        Debug.LogWarning("Showing header: " + title + " message " + message+"\nyes:"+yes+" no:"+no );
         GKSNTP.checkForTimeOnResume = false;
 
-        AndroidDialog aDialog = AndroidDialog.Create(h, a, y, n);
+        AndroidDialog aDialog = AndroidDialog.Create(title, message, yes, no);
         aDialog.ActionComplete += new Action<AndroidDialogResult>(onDialogCloseAndroid);
 
     }
@@ -463,9 +463,9 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
 
     public static int GetCoins()
     {
-        int c = (int)Mathf.Round(((2+(Inventory.Level / 50f)) * 1000) / 1000)*1000 + 500;
-        Debug.Log("Mystery Gift awarding " + c);
-        return c;
+        int coins = (int)Mathf.Round(((2+(Inventory.Level / 50f)) * 1000) / 1000)*1000 + 500;
+        Debug.Log("Mystery Gift awarding " + coins);
+        return coins;
     }
 
     private void AwardDefault()
@@ -558,22 +558,22 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
         if (powerup_list != null)
         {
 
-            List<DBTypes.POWERUPS> c = new List<DBTypes.POWERUPS>();
+            List<DBTypes.POWERUPS> availables = new List<DBTypes.POWERUPS>();
             for (int i = 0; i < DB.POWERUPS.Length; i++)
             {
                 if (DB.POWERUPS[i].LevelRequired <= Inventory.Level)
                 {
-                    c.Add(DB.POWERUPS[i]);
+                    availables.Add(DB.POWERUPS[i]);
                 }
             }
             number = -1;
-            Debug.LogWarning("Available " + c.Count);
-            if (c.Count > 0)
+            Debug.LogWarning("Available " + availables.Count);
+            if (availables.Count > 0)
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    number = UnityEngine.Random.Range(0, c.Count);
-                    if (powerup_list.Int(c[number].ID) > 0)
+                    number = UnityEngine.Random.Range(0, availables.Count);
+                    if (powerup_list.Int(availables[number].ID) > 0)
                     {
                         number = -1;
                     }
@@ -582,7 +582,7 @@ public class PopupMysteryGiftReceive : MonoBehaviour, IBackButton
                         Debug.LogWarning(number);
                         for (int j = 0; j < DB.POWERUPS.Length; j++)
                         {
-                            if (DB.POWERUPS[j].ID == c[number].ID)
+                            if (DB.POWERUPS[j].ID == availables[number].ID)
                             {
                                 number = j;
                                 break;
