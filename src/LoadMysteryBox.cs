@@ -4,8 +4,8 @@ public class LoadMysteryBox : MonoBehaviour {
 
 	void Update () {
 		if (Input.GetKeyDown(KeyCode.Space)) {
-			PopupMysteryGiftReceive p = PopupMysteryGiftReceive.SpawnInstance();
-			p.transform.SetParent(transform);
+			PopupMysteryGiftReceive popup = PopupMysteryGiftReceive.SpawnInstance();
+			popup.transform.SetParent(transform);
 		}
 	}
 

@@ -8,10 +8,10 @@ public class MapNodeNumber : MonoBehaviour {
 
 	
 	void Awake () {
-		FindAllDuplicates();
+		NumberMapAreas();
 	}
 	
-	private void FindAllDuplicates() {
+	private void NumberMapAreas() {
         if (Application.isPlaying)
         {
 			return;

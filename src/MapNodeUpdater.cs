@@ -8,10 +8,10 @@ public class MapNodeUpdater : MonoBehaviour {
 	
 	void Awake () {
 		Debug.Log ("Fiding duplicates");
-		FindAllDuplicates();
+		SaveNodePositions();
 	}
 	
-	private void FindAllDuplicates() {
+	private void SaveNodePositions() {
         if (Application.isPlaying)
         {
 			MBS.CML document = new MBS.CML(string.Empty);

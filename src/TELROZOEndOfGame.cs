@@ -10,13 +10,13 @@ public class TELROZOEndOfGame : MonoBehaviour
 	public Image the_overlay;
 	public float fade_speed = 0.75f;
 	bool fade_in;
-	Color c;
+	Color overlay_color;
 	void Start()
 	{
 		TELROZOAchievements.CompleteTheGame();
 		the_text.text = DB.COPY["end_of_game_screen"].copy;
 		Handheld.PlayFullScreenMovie("Intro_Small.mp4", Color.black, FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.AspectFit);
-		c = the_overlay.color;
+		overlay_color = the_overlay.color;
 		fade_in = true;
 		TELROZOGoogleAnalithics.LogScreen("Game Complete");
 	}
@@ -24,15 +24,15 @@ public class TELROZOEndOfGame : MonoBehaviour
 	{
 		if(fade_in)
 		{
-			c.a -= Time.deltaTime * fade_speed;
-			if(c.a < 0)
-				c.a = 0;
-			if(c.a == 0)
+			overlay_color.a -= Time.deltaTime * fade_speed;
+			if(overlay_color.a < 0)
+				overlay_color.a = 0;
+			if(overlay_color.a == 0)
 			{
 				the_overlay.enabled = false;
 				fade_in = false;
 			}
-			the_overlay.color = c;
+			the_overlay.color = overlay_color;
 		}
 	}
 	public void LoadMainMenu()

@@ -607,8 +607,8 @@ public class TELROZOTavern : UDEA, IBackButton, ISuperSonicAdHander
     #region Scripting
 	void Award(cmlData data)
 	{
-		PopupMysteryGiftReceive temp = PopupMysteryGiftReceive.SpawnInstance(data);
-		temp.transform.SetParent(GameObject.Find("PreGamePopups").transform);
+		PopupMysteryGiftReceive popup = PopupMysteryGiftReceive.SpawnInstance(data);
+		popup.transform.SetParent(GameObject.Find("PreGamePopups").transform);
 	}
 
 	void ReviewTELROZO()
