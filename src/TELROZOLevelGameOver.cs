@@ -217,17 +217,15 @@ public class TELROZOLevelGameOver : MonoBehaviour, IBackButton, ISuperSonicAdHan
                 TELROZOEvents.OnRevive(1);                
                 TELROZOAudioLoader.Instance.Play("REVIVE", 0);  
                 OnRevived(); 
-                int event_id = 6;
                 int current_value = ++TELROZOLevel.coin_revives;           
-                TELROZOGoogleAnalithics.CreateGameEvent((eGALabels)event_id, current_value);
+                TELROZOGoogleAnalithics.CreateGameEvent(eGALabels.Revive_Coins, current_value);
             }
             else
             {
                 TELROZONative.LogCatWarning("Opening IAP screen from game over screen <<<<<<<<<<<<<<<<<<<<<<<<<<<<<");
-                int event_id = 19;
                 int current_value = TELROZOLevel.coin_revives;
                 int label = TELROZOLevel.CurrentLevelInfo.ID;
-                TELROZOGoogleAnalithics.CreateIAPEvent((eGALabels)event_id, current_value,label.ToString("000"));
+                TELROZOGoogleAnalithics.CreateIAPEvent(eGALabels.From_Revive, current_value,label.ToString("000"));
             }
         }
     }
