@@ -86,8 +86,8 @@ namespace BOARD{
 			touching = false;
 			longest_chain = 0;
 
-			colDelay = new float[7];
-			speedForEachStack = new float[7];
+			colDelay = new float[cols];
+			speedForEachStack = new float[cols];
 			
 			State = new mbsStateMachine<BoardState>();
 			State.AddState(BoardState.BUILD_BOARD, OnSetStateBUILD_BOARD);
@@ -338,7 +338,7 @@ namespace BOARD{
 				speedForEachStack[i] = DB.GAMEDATA[0].InitialSpeed;
 			}
 			tile_drop_mode_counter = 0;
-			contact_top_section = true;
+			move_not_counted = true;
 			SetState(BoardState.IDLE);
 		}
 
@@ -376,7 +376,7 @@ namespace BOARD{
 			}
 		}
 
-		private bool contact_top_section = true;
+		private bool move_not_counted = true;
 
 		private void DoStateDO_DESTRUCTION(){
 
@@ -411,8 +411,8 @@ namespace BOARD{
 					}
 				}
 			}else{
-				if(contact_top_section){
-					contact_top_section = false;
+				if(move_not_counted){
+					move_not_counted = false;
 					TELROZOEvents.OnTileDestructionStarts();
 					TELROZOLevel.RemainingMoves --;
 					TELROZOEvents.OnRevertFromOverride(eTileActiveState.Inactive);
@@ -611,7 +611,7 @@ namespace BOARD{
 				currentTile.Select();
 				DBTypes.ENEMIES.eElement _enemyType = DBTypes.ENEMIES.eElement.NONE;
 				if(null != TELROZOLevel.currentlyTargetedEnemy){
-					_enemyType = (DBTypes.ENEMIES.eElement)TELROZOLevel.currentlyTargetedEnemy.enemyType.Element;
+					_enemyType = TELROZOLevel.currentlyTargetedEnemy.enemyType.Element;
 				}
 				enemy_type_this_turn = _enemyType;
 				DBTypes.ENEMIES.eElement _tileType = DBTypes.ENEMIES.eElement.NONE;
@@ -642,8 +642,7 @@ namespace BOARD{
 		private void RevertToSelectionState(){
 			foreach(TELROZOTile tile in selected_items){
 				tile.Unselect();
-				Transform _temp = TELROZOJewelsPanel.GetTileAt(tile.grid_index_col, tile.grid_index_row).transform;
-				_temp.localScale = new Vector3(1,1,1);
+				TELROZOJewelsPanel.GetTileAt(tile.grid_index_col, tile.grid_index_row).transform.localScale = new Vector3(1,1,1);
 			}
 			selected_items.Clear();		
 		}
@@ -667,10 +666,9 @@ namespace BOARD{
 					_toCreate = null;
 				}
 				if(null != _toCreate){
-					TILES _createTile = _toCreate;
 					int _colIndex = selected_items[selected_items.Count-1].grid_index_col;
 					int _rowIndex = selected_items[selected_items.Count-1].grid_index_row;
-					TELROZOJewelsPanel.SetTileAt(_colIndex, _rowIndex, _createTile);
+					TELROZOJewelsPanel.SetTileAt(_colIndex, _rowIndex, _toCreate);
 					TELROZOTile _current = selected_items[selected_items.Count-1];
 					_current.Unselect();
 					_current.Refresh();
@@ -985,7 +983,7 @@ namespace BOARD{
 			for(int i = 0; i < cols; i ++){
 				TELROZOTile currentTile = TELROZOJewelsPanel.GetTileAt(i,rows-1);
 				if(null != currentTile && currentTile.tile_type.TileType == DBTypes.TILES.eTileType.COLLECTABLE){
-					MakeItemZeros(currentTile);
+					CollectAndClearTile(currentTile);
 					currentTile.rectTransform.anchoredPosition = TELROZOJewelsPanel.getPositionOfGridLocation(TELROZOJewelsPanel.cols, TELROZOJewelsPanel.emptyTiles.Count);
 					TELROZOJewelsPanel.grid[i,rows-1] = null;
 					retVal = true;
@@ -994,7 +992,7 @@ namespace BOARD{
 			return retVal;
 		}
 		
-		private void MakeItemZeros(TELROZOTile currentTile, bool collect_tile = true){
+		private void CollectAndClearTile(TELROZOTile currentTile, bool collect_tile = true){
 			if(collect_tile){
 				TELROZOEvents.OnTileCleared(currentTile.tile_type);
 			}
