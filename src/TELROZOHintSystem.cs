@@ -95,7 +95,7 @@ public class TELROZOHintSystem : MonoBehaviour
 
         foreach (TELROZOTile neighbor in neighbors)
         {
-            if (TELROZOJewelsPanel.Instance.__validateTileAsSelectable(neighbor))
+            if (TELROZOJewelsPanel.Instance.ValidateTileAsSelectable(neighbor))
             {
                 if (neighbor.tile_type == tile.tile_type && !this.clue.Contains(neighbor))
                 {
@@ -136,7 +136,7 @@ public class TELROZOHintSystem : MonoBehaviour
         /// clean up list and ignore detached tiles
         foreach (TELROZOTile neighbor in neighbors)
         {
-            if (TELROZOJewelsPanel.Instance.__validateTileAsSelectable(neighbor))
+            if (TELROZOJewelsPanel.Instance.ValidateTileAsSelectable(neighbor))
             {
                 if (neighbor.tile_type == tile.tile_type && !this.clue.Contains(neighbor))
                 {

@@ -152,7 +152,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 
     public TELROZOTile GenerateGridTile(int x, int y, DBTypes.TILES tile_type = null, int frozenLevel = 0, DBTypes.ENEMIES.eSpecialAttacks infection = DBTypes.ENEMIES.eSpecialAttacks.NONE)
     {
-        TELROZOTile tile = (TELROZOTile)Instantiate(tile_prefab);
+        TELROZOTile tile = Instantiate(tile_prefab);
 
         tile.SetTileGridPosition(x, y);
 
@@ -389,7 +389,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 
 		TELROZOTile tileToSend = TELROZOJewelsPanel.GetTileAt(iValueToSwap, jValueToSwap);
 
-        TELROZOTile destinyTile    = TELROZOJewelsPanel.GetTileAt(i, j);
+        TELROZOTile destinationTile    = TELROZOJewelsPanel.GetTileAt(i, j);
 
 		if (null != tileToSend)
         {
@@ -400,9 +400,9 @@ public class TELROZOJewelsPanel : MonoBehaviour
             Debug.LogWarning("TILE_" + iValueToSwap + "_" + jValueToSwap + " is null");
         }
 
-        if (null != destinyTile)
+        if (null != destinationTile)
         {
-            destinyTile.rectTransform.anchoredPosition = getPositionOfGridLocation(iValueToSwap, jValueToSwap);
+            destinationTile.rectTransform.anchoredPosition = getPositionOfGridLocation(iValueToSwap, jValueToSwap);
         }
         else
         {
@@ -412,7 +412,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 
 	public void showDamageText(TELROZOCharacterEnemy enemy, float HPLost)
 	{
-		GameObject floating_text = (GameObject)Instantiate(floating_text_prefab);
+		GameObject floating_text = Instantiate(floating_text_prefab);
 		floating_text.transform.SetParent(transform.root, true);
 		floating_text.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, Screen.height * 0.4f + Random.Range(-10f, 30f));
 		Text damage_text = floating_text.GetComponent<Text>();
@@ -425,7 +425,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 
 	public void showFlyingItem(TELROZOTile currentTile, Vector2 destination)
 	{
-		GameObject flying_item = (GameObject)Instantiate(floating_item_prefab);
+		GameObject flying_item = Instantiate(floating_item_prefab);
 		RectTransform item_rect = flying_item.GetComponent<RectTransform>();
 		RiseToTarget rise_to_target = flying_item.GetComponent<RiseToTarget>();
 		Image item_image = flying_item.GetComponent<Image>();
@@ -746,7 +746,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
 		
 		foreach (TELROZOTile surrounding_tile in surrounding)
 		{
-			if (__validateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !list.Contains(surrounding_tile))
+			if (ValidateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !list.Contains(surrounding_tile))
 			{
 				candidates.Add(surrounding_tile);
 			}
@@ -770,49 +770,49 @@ public class TELROZOJewelsPanel : MonoBehaviour
 		}
 	}
 
-	public TELROZOTile __sameTileInRange(TELROZOTile tile)
+	public TELROZOTile SameTileInRange(TELROZOTile tile)
 	{
 		if (null == tile)
 		{
 			return tile;
 		}
 
-		if (__validateTileAsSelectable(tile.tileAboveLeft) && tile.tileAboveLeft.tile_type.ID == tile.tile_type.ID)
+		if (ValidateTileAsSelectable(tile.tileAboveLeft) && tile.tileAboveLeft.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileAboveLeft;
 		}
-		else if (__validateTileAsSelectable(tile.tileAbove) && tile.tileAbove.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileAbove) && tile.tileAbove.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileAbove;
 		}
-		else if (__validateTileAsSelectable(tile.tileAboveRight) && tile.tileAboveRight.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileAboveRight) && tile.tileAboveRight.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileAboveRight;
 		}
-		else if (__validateTileAsSelectable(tile.tileBefore) && tile.tileBefore.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileBefore) && tile.tileBefore.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileBefore;
 		}
-		else if (__validateTileAsSelectable(tile.tileAfter) && tile.tileAfter.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileAfter) && tile.tileAfter.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileAfter;
 		}
-		else if (__validateTileAsSelectable(tile.tileBelowLeft) && tile.tileBelowLeft.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileBelowLeft) && tile.tileBelowLeft.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileBelowLeft;
 		}
-		else if (__validateTileAsSelectable(tile.tileBelow) && tile.tileBelow.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileBelow) && tile.tileBelow.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileBelow;
 		}
-		else if (__validateTileAsSelectable(tile.tileBelowRight) && tile.tileBelowRight.tile_type.ID == tile.tile_type.ID)
+		else if (ValidateTileAsSelectable(tile.tileBelowRight) && tile.tileBelowRight.tile_type.ID == tile.tile_type.ID)
 		{
 			return tile.tileBelowRight;
 		}
 		return null;
 	}
 
-	public bool __validateTileAsSelectable(TELROZOTile tile)
+	public bool ValidateTileAsSelectable(TELROZOTile tile)
 	{
 		if (null == tile)
 		{
@@ -1063,7 +1063,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
         
         foreach (TELROZOTile surrounding_tile in surrounding)
         {
-            if (__validateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !clue.Contains(surrounding_tile))
+            if (ValidateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !clue.Contains(surrounding_tile))
             {
                 candidates.Add(surrounding_tile);
             }
@@ -1093,7 +1093,7 @@ public class TELROZOJewelsPanel : MonoBehaviour
         
         foreach (TELROZOTile surrounding_tile in surrounding)
         {
-            if (__validateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !clue.Contains(surrounding_tile))
+            if (ValidateTileAsSelectable(surrounding_tile) && surrounding_tile.tile_type == tile.tile_type && !clue.Contains(surrounding_tile))
             {
                 candidates.Add(surrounding_tile);
             }
