@@ -175,8 +175,7 @@ public class TELROZOTile : MonoBehaviour
 	{
 		get
 		{
-			bool result = Alpha >= 1f && infectionLevel <= 0 && !isSolid && !isInfected && tile_type.TileType != TILES.eTileType.EMPTY && tile_type.TileType != TILES.eTileType.TIMED && tile_type.TileType != TILES.eTileType.COLLECTABLE;
-			return result;
+			return Alpha >= 1f && infectionLevel <= 0 && !isSolid && !isInfected && tile_type.TileType != TILES.eTileType.EMPTY && tile_type.TileType != TILES.eTileType.TIMED && tile_type.TileType != TILES.eTileType.COLLECTABLE;
 		}
 	}
 
@@ -589,8 +588,8 @@ public class TELROZOTile : MonoBehaviour
 
 	private void OnOverrideTileFades(string tiles)
 	{
-		string os = name.Replace("Tile_", string.Empty);
-		if (tiles != string.Empty && tiles.IndexOf(os) >= 0)
+		string position = name.Replace("Tile_", string.Empty);
+		if (tiles != string.Empty && tiles.IndexOf(position) >= 0)
 		{
 			SetTileState(eTileActiveState.OverrideInactive);
 		}
@@ -817,14 +816,14 @@ public class TELROZOTile : MonoBehaviour
 
 	private void SpawnShards(ENEMIES.eSpecialAttacks shard_element)
 	{
-		GameObject obj = (infection_type != ENEMIES.eSpecialAttacks.ICE) ? breaking_rock_animation : breaking_ice_animation;
-		GameObject obj2 = UnityEngine.Object.Instantiate(obj);
-        RectTransform component = obj2.GetComponent<RectTransform>();
+		GameObject prefab = (infection_type != ENEMIES.eSpecialAttacks.ICE) ? breaking_rock_animation : breaking_ice_animation;
+		GameObject shards = UnityEngine.Object.Instantiate(prefab);
+        RectTransform component = shards.GetComponent<RectTransform>();
 		component.pivot = new Vector2(0f, 0f);
 		component.sizeDelta = base.GetComponent<RectTransform>().sizeDelta;
-		obj2.transform.position = base.transform.position;
-		obj2.transform.localScale *= 1.25f;
-        obj2.transform.SetParent(GameObject.Find("GridSection").transform);
+		shards.transform.position = base.transform.position;
+		shards.transform.localScale *= 1.25f;
+        shards.transform.SetParent(GameObject.Find("GridSection").transform);
 		switch (shard_element)
 		{
 		case ENEMIES.eSpecialAttacks.ICE:
@@ -901,7 +900,7 @@ public class TELROZOTile : MonoBehaviour
 
 	public bool ApplyGravity()
 	{
-		bool flag = true;
+		bool settled = true;
 		if (tile_type.TileType != TILES.eTileType.OBSTACTLE && tile_type != DB.TILES.EMPTY)
 		{
 			if (fallDelay > 0f)
@@ -912,19 +911,19 @@ public class TELROZOTile : MonoBehaviour
 			{
 				Vector2 positionOfGridLocation = TELROZOJewelsPanel.getPositionOfGridLocation(grid_index_col, grid_index_row);
 				float decrement = Time.deltaTime * GKSBOARDSTATE.Instance.speedForEachStack[grid_index_col];
-				flag = DropDownTo(positionOfGridLocation, decrement);
+				settled = DropDownTo(positionOfGridLocation, decrement);
 				if (!MoveLeftTo(positionOfGridLocation, decrement))
 				{
-					flag = false;
+					settled = false;
 				}
 				if (!MoveRightTo(positionOfGridLocation, decrement))
 				{
-					flag = false;
+					settled = false;
 				}
 			}
 		}
-		isLocked = flag;
-		return flag;
+		isLocked = settled;
+		return settled;
 	}
 
 	public bool DropDownTo(Vector2 destination, float decrement)
@@ -967,26 +966,26 @@ public class TELROZOTile : MonoBehaviour
 	public bool MoveLeftTo(Vector2 destination, float decrement)
 	{
 		bool result = true;
-		float num = rectTransform.anchoredPosition.x - decrement;
+		float new_x = rectTransform.anchoredPosition.x - decrement;
 		float x = rectTransform.anchoredPosition.x;
 		float y = rectTransform.anchoredPosition.y;
-		if (num < destination.x && x > destination.x)
+		if (new_x < destination.x && x > destination.x)
 		{
 			rectTransform.anchoredPosition = new Vector2(destination.x, y);
 			GKSBOARDSTATE.Instance.shake = 1f;
 			return true;
 		}
-		if (num > destination.x)
+		if (new_x > destination.x)
 		{
 			if (grid_index_row >= 0)
 			{
 				if (GKSBOARDSTATE.Instance.colDelay[grid_index_row] <= 0f)
 				{
-					rectTransform.anchoredPosition = new Vector2(num, y);
+					rectTransform.anchoredPosition = new Vector2(new_x, y);
 				}
 			}
 			else
-				rectTransform.anchoredPosition = new Vector2(num, y);
+				rectTransform.anchoredPosition = new Vector2(new_x, y);
 			result = false;
 		}
 		return result;
@@ -1021,8 +1020,8 @@ public class TELROZOTile : MonoBehaviour
 	{
 		while (--row >= 0)
 		{
-			TELROZOTile telroZoTile = TELROZOJewelsPanel.grid[col, row];
-			if (null == telroZoTile || telroZoTile.tile_type.TileType == TILES.eTileType.OBSTACTLE)
+			TELROZOTile tile = TELROZOJewelsPanel.grid[col, row];
+			if (null == tile || tile.tile_type.TileType == TILES.eTileType.OBSTACTLE)
 			{
 				break;
 			}
@@ -1091,7 +1090,7 @@ public class TELROZOTile : MonoBehaviour
 
 	public TELROZOTile LowestSurroundingClue(List<TELROZOTile> list)
 	{
-		int num = 9;
+		int lowest = 9;
 		TELROZOTile result = null;
 		TELROZOTile[] array = new TELROZOTile[8]
 		{
@@ -1106,10 +1105,10 @@ public class TELROZOTile : MonoBehaviour
 		};
 		for (int i = 0; i < array.Length; i++)
 		{
-			if (null != array[i] && list.Contains(array[i]) && array[i].clue_counter > 0 && array[i].clue_counter < num)
+			if (null != array[i] && list.Contains(array[i]) && array[i].clue_counter > 0 && array[i].clue_counter < lowest)
 			{
 				result = array[i];
-				num = result.clue_counter;
+				lowest = result.clue_counter;
 			}
 		}
 		return result;
