@@ -58,9 +58,9 @@ public class MPosition : IDisposable
 	{
 		if (disposing)
 		{
-			__ReleaseResources();
+			ReleaseResources();
 		}
-		__ReleaseResources();
+		ReleaseResources();
 	}
 
 	~MPosition()
@@ -68,7 +68,7 @@ public class MPosition : IDisposable
 		Dispose(false);
 	}
 
-	private void __ReleaseResources()
+	private void ReleaseResources()
 	{
 	}
 
@@ -101,7 +101,7 @@ public class TELROZOLevelData : TELROZOTriggers
         esr = ArrayToDictionary(data.EnemySpecialRate);
 		TELROZOLevel.TotalKills = 0;
         // Must run before `NPCText` is allocated, because the array is sized by `EnemyWaveCount`.
-        _EnemyWaveCount();
+        CountEnemyWaves();
 
         NPCText = new int[EnemyWaveCount];
         for (int i = 0; i < NPCText.Length; i++)
@@ -142,7 +142,7 @@ public class TELROZOLevelData : TELROZOTriggers
     /// </summary>
     public int ContinueCost(bool increment = false)
     {
-        int score = continues_used;
+        int cost_index = continues_used;
         if (increment)
         {
             continues_used++;
@@ -152,7 +152,7 @@ public class TELROZOLevelData : TELROZOTriggers
             }
         }
 
-        return data.ContinuePlayCost[score];
+        return data.ContinuePlayCost[cost_index];
     }
 
     /// <summary>
@@ -236,9 +236,9 @@ public class TELROZOLevelData : TELROZOTriggers
     /// if at least one slot is neither empty nor "NONE". Example: ["A","NONE","","NONE","B","C"]
     /// gives 2 waves.
     /// </summary>
-    private void _EnemyWaveCount()
+    private void CountEnemyWaves()
     {
-        int waver_count = 0;
+        int wave_count = 0;
 
         for (int i = 0; i < data.EnemyWaves.Length; i += 2) // -- looks at pairs so only half the list is needed
         {
@@ -248,10 +248,10 @@ public class TELROZOLevelData : TELROZOTriggers
             if ((enemy1 == string.Empty || enemy1 == "NONE") && (enemy2 == string.Empty || enemy2 == "NONE"))
                 continue;
 
-            waver_count++;
+            wave_count++;
         }
 
-        enemy_wave_count = waver_count;
+        enemy_wave_count = wave_count;
     }
 
     int enemy_wave_count = 0;
@@ -292,8 +292,7 @@ public class TELROZOLevelData : TELROZOTriggers
         {
             offset = 0;
         }
-        int v = ear[level_index][offset];
-        return v;
+        return ear[level_index][offset];
     }
 
     /// <summary>
@@ -430,9 +429,9 @@ public class TELROZOLevelData : TELROZOTriggers
 		base.Dispose(disposing);
 		if (disposing)
 		{
-			__ReleaseResources();
+			ReleaseResources();
 		}
-		__ReleaseResources();
+		ReleaseResources();
 	}
 
 	~TELROZOLevelData()
@@ -440,7 +439,7 @@ public class TELROZOLevelData : TELROZOTriggers
 		Dispose(false);
 	}
 
-	private void __ReleaseResources()
+	private void ReleaseResources()
 	{
 		objectives = null;
 		ear = esr = ead = null;
