@@ -157,7 +157,7 @@ public class GPBottomScroll : MonoBehaviour
         if (GAME.GKSGAMESTATEBASE.Instance.CurrentState != GAME.GameState.IDLE)
             return;
 
-        string ick = powerup.id.ToString();
+        string powerup_id = powerup.id.ToString();
 
         UpdateStock(-1);
         if(stock > 0)
@@ -179,6 +179,6 @@ public class GPBottomScroll : MonoBehaviour
         }
 
         Inventory.SaveInventory();
-        TELROZOGoogleAnalithics.CreateGameEvent(eGALabels.Used_Powerup, 1, ick); // This powerup was used
+        TELROZOGoogleAnalithics.CreateGameEvent(eGALabels.Used_Powerup, 1, powerup_id); // This powerup was used
     }
 }

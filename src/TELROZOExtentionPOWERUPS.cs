@@ -63,8 +63,7 @@ public static class TELROZOExtentionPOWERUPS
 		if(Inventory.Powerups.Int(source.ID) == 0) 
 			return 0;
 
-		int result = Mathf.Max(1, Mathf.Min(5, (int)Mathf.Round(Inventory.Level / 10)));
-		return result;
+		return Mathf.Max(1, Mathf.Min(5, (int)Mathf.Round(Inventory.Level / 10)));
 	}
 	
 	// ----------------------------------------- //
@@ -111,9 +110,7 @@ public static class TELROZOExtentionPOWERUPS
 		    source.ID == DB.POWERUPS.LIGHTSTORM.ID ||
 		    source.ID == DB.POWERUPS.ACIDRAIN.ID)
 		{
-			float val = source.AttackDamage[level] * (DB.HERO_LEVELS[Inventory.LevelAtt].Attack + 1);
-
-			return val;
+			return source.AttackDamage[level] * (DB.HERO_LEVELS[Inventory.LevelAtt].Attack + 1);
 		}
 
 		return source.AttackDamage[level];

@@ -73,7 +73,7 @@ public partial class TELROZOSpecialEffects : MonoBehaviour
 
 		SetupEffects();
 		SetupRenderers();
-		LoadAucioClips();
+		LoadAudioClips();
 
 		Inventory.PowerupsUsed++;
 	}
@@ -83,7 +83,7 @@ public partial class TELROZOSpecialEffects : MonoBehaviour
 	/// Only clips that load are kept. `audio_clip` stays null when there is no power-up or no
 	/// sounds, which makes `PlaySound` try again later.
 	/// </summary>
-	void LoadAucioClips()
+	void LoadAudioClips()
 	{
 		if (null != powerup && powerup.EffectSound.Length > 0)
 		{
@@ -104,7 +104,7 @@ public partial class TELROZOSpecialEffects : MonoBehaviour
 	{
 		if (null == audio_clip)
 		{
-			LoadAucioClips();
+			LoadAudioClips();
 		}
 
 		if (null == audio_clip || audio_clip.Count == 0)
@@ -342,19 +342,19 @@ public partial class TELROZOSpecialEffects : MonoBehaviour
 		// `over_enemies`, it stays at the hero's position and is parented to the hero.
 		if (over_enemies)
 		{
-			foreach (TELROZOCharacterEnemy geob in TELROZOLevel.currentWaveEnemies)
+			foreach (TELROZOCharacterEnemy enemy in TELROZOLevel.currentWaveEnemies)
 			{
-				if (null != geob && geob.isDead == false)
+				if (null != enemy && enemy.isDead == false)
 				{
 					++alive_enemies;
 					if (alive_enemies == 1)
 					{
-						parent_character = geob;
-						position = geob.transform.position;
+						parent_character = enemy;
+						position = enemy.transform.position;
 						continue;
 					}
 
-					position.x = position.x + ((geob.transform.position.x - position.x) / 2.0f);
+					position.x = position.x + ((enemy.transform.position.x - position.x) / 2.0f);
 				}
 			}
 		}
