@@ -11,8 +11,7 @@ public class GoalPreview : MonoBehaviour {
     
     public static GoalPreview SpawnInstance()
     {
-        GoalPreview pSpawn = Instantiate(Resources.Load<GoalPreview>("Prefabs/LevelStartGoalPrefab"));
-        return pSpawn;
+        return Instantiate(Resources.Load<GoalPreview>("Prefabs/LevelStartGoalPrefab"));
     }
 
     public void SetIcon(LevelObjectiveTypes objective, int value, string specify, int goal_index)

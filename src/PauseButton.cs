@@ -20,7 +20,7 @@ public class PauseButton : MonoBehaviour
 
 		TELROZOLevel.isPaused = true;
 
-		TELROZOPauseWindow w = TELROZOPauseWindow.SpawnInstance (false);
+		TELROZOPauseWindow.SpawnInstance (false);
 
 		TELROZOAudioLoader.Instance.Play("PAUSE", 0);
 

@@ -12,7 +12,7 @@ public class TELROZOCollectible : MonoBehaviour
 
 	public float max_distance = 30f;
 
-	bool Collecible_dropped = false;
+	bool collectible_dropped = false;
 	TELROZOCharacterHero hero;
 
 	void Start()
@@ -36,7 +36,7 @@ public class TELROZOCollectible : MonoBehaviour
 	}
 	public void OnFinishedDropping()
 	{
-		Collecible_dropped = true;
+		collectible_dropped = true;
 	}
 	public void OnCollected()
 	{
@@ -52,7 +52,7 @@ public class TELROZOCollectible : MonoBehaviour
 
 	void Update()
 	{
-		if(Collecible_dropped == false)
+		if(collectible_dropped == false)
 			return;
 
 		float dist;
